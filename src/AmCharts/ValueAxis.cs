@@ -1,0 +1,11 @@
+using AmCharts.Windows.Stock;
+
+namespace AmCharts
+{
+    /// <summary>
+    /// Has no members here.
+    /// </summary>
+    class ValueAxis
+    {
+    }
+}

@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using DRANOVAN.Scanner.Elements.Code.Data.Enums;
+using DRANOVAN.Scanner.Elements.Code.Data.Main;
+using DRANOVAN.Scanner.Elements.Code.Data.Securities;
+using DRANOVAN.Scanner.Elements.Code.Helpers;
+
+namespace DRANOVAN.Scanner.Elements.Code.Data.Filtering
+{
+    /// <summary>
+    /// Serializable filter and sort settings for one instrument list. Every constructor starts from
+    /// InitializeValues, so no list is ever null after construction.
+    /// </summary>
+    [Serializable]
+    public class FilterConditions
+    {
+		public Guid Id { get; set; }
+		public int Index { get; set; }
+        public string FilterTitle { get; set; }
+
+        [XmlArray]
+        public List<DataEntry> InstrumentFilters { get; set; }
+        public List<string> CategoryFilters { get; set; }
+
+        public SortingConditions SortingConditions { get; set; }
+
+        public List<Timeframes> TimeframeFilters { get; set; }
+
+        public OrderableColumns OrderColumn { get; set; }
+
+        public double MinPrice { get; set; }
+        public double MaxPrice { get; set; }
+
+        public double MinNav60 { get; set; }
+        public double MaxNav60 { get; set; }
+        public double MinNav240 { get; set; }
+        public double MaxNav240 { get; set; }
+        public double MinNavD { get; set; }
+        public double MaxNavD { get; set; }
+		public double MinNavW { get; set; }
+		public double MaxNavW { get; set; }
+
+		public double LowerRR { get; set; }
+		public double HigherRR { get; set; }
+
+		public double LowerQScore { get; set; }
+		public double HigherQScore { get; set; }
+
+		/// <summary>
+		/// Parameterless constructor kept for XML serialization; it gives the empty default ranges
+		/// and no timeframes.
+		/// </summary>
+		public FilterConditions()
+        {
+            InitializeValues();
+        }
+
+        public FilterConditions(bool addDefaultFilters)
+        {
+            InitializeValues();
+            if (addDefaultFilters)
+            {
+				// Default timeframe order runs from longest to shortest, the same order as
+				// ApplicationSettings defaults.
+				TimeframeFilters.Add(Timeframes.Weekly);
+                TimeframeFilters.Add(Timeframes.Daily);
+                TimeframeFilters.Add(Timeframes.Minutes240);
+                TimeframeFilters.Add(Timeframes.Minutes60);
+                foreach (var category in Constants.Application.DefaultFilterCategories)
+                {
+                    CategoryFilters.Add(category);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Builds conditions from saved settings; isMatrix picks MatrixCategoryFilters in place of
+        /// CategoryFilters. The lists are copied item by item, so later edits do not reach the
+        /// settings.
+        /// </summary>
+        public FilterConditions(ApplicationSettings appSettings, bool isMatrix)
+        {
+            InitializeValues();
+            TimeframeFilters.Clear();
+            CategoryFilters.Clear();
+            // LowerRR is raised to 1 here against 0 in InitializeValues; both QScore bounds stay
+            // 0.
+            LowerRR = 1.0;
+            HigherRR = 10.0;
+            LowerQScore = 0.0;
+            // A null settings list throws here; settings made with ApplicationSettings(true) fill
+            // both category lists.
+            HigherQScore = 0.0;
+            foreach (var timeframe in appSettings.TimeframeFilters)
+            {
+                TimeframeFilters.Add(timeframe);
+            }
+
+	        List<string> categoryFilters;
+            if (!isMatrix)
+            {
+				categoryFilters = appSettings.CategoryFilters;
+            }
+            else
+            {
+				categoryFilters = appSettings.MatrixCategoryFilters;
+            }
+	        foreach (var category in categoryFilters)
+	        {
+		        CategoryFilters.Add(category);
+	        }
+        }
+
+		/// <summary>
+		/// Replaces the categories with the settings list, keeping this object's own list instance.
+		/// </summary>
+		public void ResetCategories(ApplicationSettings appSettings, bool isMatrix)
+		{
+			CategoryFilters.Clear();
+			List<string> categoryFilters;
+			if (!isMatrix)
+			{
+				categoryFilters = appSettings.CategoryFilters;
+			}
+			else
+			{
+				categoryFilters = appSettings.MatrixCategoryFilters;
+			}
+
+			foreach (var category in categoryFilters)
+			{
+				CategoryFilters.Add(category);
+			}
+		}
+
+		/// <summary>
+		/// Copy constructor: gets a fresh Id and Index -1, so the copy is a new filter, not the
+		/// same one saved twice.
+		/// </summary>
+		public FilterConditions(FilterConditions conditions)
+        {
+            InitializeValues();
+	        Id = Guid.NewGuid();
+			Index = -1;
+
+            FilterTitle = conditions.FilterTitle;
+
+            //need to have them be diffrent references
+            InstrumentFilters = new List<DataEntry>(conditions.InstrumentFilters);
+            // The copy keeps the source categories and then the defaults are appended below, so a
+            // category in both appears twice.
+            CategoryFilters = new List<string>(conditions.CategoryFilters);
+
+            // Timeframes, order column and numeric ranges are not copied; they come back as
+            // defaults.
+            SortingConditions = new SortingConditions(conditions.SortingConditions);
+            TimeframeFilters = new List<Timeframes>();
+            OrderColumn = OrderableColumns.NULL;
+
+            TimeframeFilters.Add(Timeframes.Weekly);
+            TimeframeFilters.Add(Timeframes.Daily);
+            TimeframeFilters.Add(Timeframes.Minutes240);
+            TimeframeFilters.Add(Timeframes.Minutes60);
+            foreach (var category in Constants.Application.DefaultFilterCategories)
+            {
+                CategoryFilters.Add(category);
+            }
+        }
+
+	    /// <summary>
+	    /// Shared defaults: Nav ranges are -100..100, price 0..10000, RR 0..10 and QScore 0..0.
+	    /// </summary>
+	    private void InitializeValues()
+	    {
+		    Id = Guid.NewGuid();
+			Index = -1;
+
+		    FilterTitle = String.Empty;
+		    InstrumentFilters = new List<DataEntry>();
+		    CategoryFilters = new List<string>();
+
+		    SortingConditions = new SortingConditions();
+		    TimeframeFilters = new List<Timeframes>();
+		    OrderColumn = OrderableColumns.NULL;
+
+		    MinPrice = 0;
+		    MaxPrice = 10000;
+
+		    HigherRR = 10;
+		    LowerRR = 0;
+
+		    HigherQScore = 0;
+		    LowerQScore = 0;
+
+			MinNav60 = -100;
+			MaxNav60 = 100;
+
+			MinNav240 = -100;
+			MaxNav240 = 100;
+
+			MinNavD = -100;
+			MaxNavD = 100;
+
+			MinNavW = -100;
+			MaxNavW = 100;
+		}
+    }
+}

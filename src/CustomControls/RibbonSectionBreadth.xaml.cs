@@ -1,0 +1,573 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Media.Animation;
+using System.Windows.Navigation;
+using GammaGauge;
+using log4net;
+using DRANOVAN.Scanner.Elements.Code.Data.Breadth;
+using DRANOVAN.Scanner.Elements.Code.Data.Enums;
+using DRANOVAN.Scanner.Elements.Code.Data.Main;
+using DRANOVAN.Scanner.Elements.Code.Helpers;
+using DRANOVAN.Scanner.Elements.Windows;
+
+
+namespace DRANOVAN.Scanner.Elements.CustomControls
+{
+	public partial class RibbonSectionBreadth : UserControl
+	{
+		private static readonly ILog log = LogHelper.GetLogger();
+
+		private ScannerWindow mainWindow;
+
+		internal List<ExchangeCurrentBreadthData> MarketBreath { get; private set; }
+		public List<HistoricalBreadth> ExchangeMetrics { get; private set; }
+
+		internal string ExchangeSymbol { get; set; }
+
+		public RibbonSectionBreadth()
+		{
+			InitializeComponent();
+		}
+
+		/// <summary>
+		/// Resets the gauges and shows the loading tooltips before any data is chosen. Setting
+		/// SelectedValue to 0 afterwards raises SelectionChanged, which calls SetBreathValues(0)
+		/// again with the list in place.
+		/// </summary>
+		internal void Initialize (ScannerWindow mainWindow)
+		{
+			this.mainWindow = mainWindow;
+
+			MarketBreath = this.mainWindow.DataProvider.MarketBreath;
+			ExchangeMetrics = this.mainWindow.DataProvider.ExchangeMetrics;
+
+			BreathRibbonWeekly.ResetGaugeTo0();
+			BreathRibbonDaily.ResetGaugeTo0();
+			BreathRibbon240.ResetGaugeTo0();
+			BreathRibbon60.ResetGaugeTo0();
+
+			if (CbxMetrics.SelectedValue == null)
+			{
+				SetBreathValues(-1);
+			}
+			else
+			{
+				SetBreathValues((int)CbxMetrics.SelectedValue);
+			}
+
+			BreathRibbonWeekly.Border.ToolTip = @"Still retrieving historical data... Please wait...";
+			BreathRibbonDaily.Border.ToolTip = @"Still retrieving historical data... Please wait...";
+			BreathRibbon240.Border.ToolTip = @"Still retrieving historical data... Please wait...";
+			BreathRibbon60.Border.ToolTip = @"Still retrieving historical data... Please wait...";
+
+			if (MarketBreath != null)
+			{
+				CbxMetrics.ItemsSource = MarketBreath.OrderBy(o => o.Index);
+				CbxMetrics.DisplayMemberPath = @"Title";
+				CbxMetrics.SelectedValuePath = @"Index";
+				CbxMetrics.SelectedValue = 0;
+			}
+		}
+
+		/// <summary>
+		/// Takes copies of the provider lists, so later changes there do not alter what this
+		/// section reads. Without a selection, it falls back to index 0.
+		/// </summary>
+		internal void Update()
+		{
+			MarketBreath = new List<ExchangeCurrentBreadthData>(mainWindow.DataProvider.MarketBreath);
+			if (mainWindow.DataProvider.ExchangeMetrics != null)
+			{
+				ExchangeMetrics = new List<HistoricalBreadth>(mainWindow.DataProvider.ExchangeMetrics);
+			}
+
+			if (CbxMetrics.SelectedValue != null)
+				SetBreathValues((int)CbxMetrics.SelectedValue);
+			else
+				SetBreathValues(0);
+		}
+
+		/// <summary>
+		/// Marks a cell with the Peelback style only while its period reports "new box". Any other
+		/// position clears the style again, so the marker never outlives the new box.
+		/// </summary>
+		private void SetCellPeelback (PeriodInfo info, Border panel)
+		{
+			if (info.Position == "new box")
+			{
+				panel.Style = (Style)Resources["Peelback"];
+			}
+			else
+			{
+				panel.Style = (Style)Resources[""];
+			}
+		}
+
+		/// <summary>
+		/// Starts the shared BlinkTop or BlinkBottom storyboard on this cell. Each call retargets
+		/// the storyboard to the cell first, so one resource serves all four cells. Any FlashInfo
+		/// other than these two values leaves the cell as it is.
+		/// </summary>
+		private void SetCellFlash (PeriodInfo info, Border cell)
+		{
+			if (info.FlashInfo == "TopFlash")
+			{
+				var sb = (Storyboard)Resources["BlinkTop"];
+				Storyboard.SetTarget(sb, cell);
+
+				cell.BeginStoryboard(sb);
+			}
+			if (info.FlashInfo == "BottomFlash")
+			{
+				var sb = (Storyboard)Resources["BlinkBottom"];
+				Storyboard.SetTarget(sb, cell);
+
+				cell.BeginStoryboard(sb);
+			}
+		}
+
+		/// <summary>
+		/// Returns a hex colour string that ColorConverter can parse. Green means price is above
+		/// the box and red means below it, and the shade darkens as the distance grows. A null info
+		/// or an unmatched position gives grey (#6B6B6B), and an exception gives black.
+		/// </summary>
+		private string GetCellColor (PeriodInfo info)
+		{
+			try
+			{
+				if (info != null)
+				{
+					// Box height is the unit for distance, so the shade compares boxes of any size
+					// on the same scale.
+					var h = info.Top - info.Bottom;
+
+					// The position is lowercased here. The "nbAbove" and "nbBelow" markers are
+					// assigned afterwards, so comparing them with exact case still matches.
+					var pos = info.Position.ToLower();
+
+					// A new box with price inside its range keeps the text "new box". It matches
+					// neither branch below and stays grey.
+					if (pos.Contains("new box"))
+					{
+						if (info.Price > info.Top)
+						{
+							pos = "nbAbove";
+						}
+						else if (info.Price < info.Bottom)
+						{
+							pos = "nbBelow";
+						}
+					}
+
+					double x;
+					double f = 0;
+					// Distance is measured in percent of box height. At 150% or more the darkening
+					// stops at -0.3.
+					double interpolationOffset = 150;
+					Color outputColor;
+					if (pos.Contains(".top") || pos.Contains("long") || pos == "nbAbove")
+					{
+						x = (double)(info.Price - info.Top);
+						// Worked example: Top 110, Bottom 100, Price 115. That gives x = 5 and
+						// offset = 50, so f = -0.3 * 50 / 150 = -0.1.
+						var offset = (double)((x / h) * 100);
+						f = 0;
+
+						if (offset >= interpolationOffset)
+						{
+							f = -0.3;
+						}
+						else
+						{
+							f = -0.3 * offset / interpolationOffset;
+						}
+
+						outputColor = Common.ChangeColorBrightness(Constants.Colors.LightGreen, f);
+						return outputColor.ToString();
+					}
+					else if (pos.Contains(".bot") || pos.Contains("short") || pos == "nbBelow")
+					{
+						// Mirrors the green branch, measuring downward from Bottom.
+						x = (double)(info.Bottom - info.Price);
+						var offset = (double)((x / h) * 100);
+						f = 0;
+
+						if (offset >= interpolationOffset)
+						{
+							f = -0.3;
+						}
+						else
+						{
+							f = -0.3 * offset / interpolationOffset;
+						}
+
+						outputColor = Common.ChangeColorBrightness(Constants.Colors.LightRed, f);
+						return outputColor.ToString();
+
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				log.Error(ex);
+				return "#000000";
+			}
+
+			return "#6B6B6B";
+		}
+
+		/// <summary>
+		/// Builds a label such as "TOP 12 ▲". The arrow shows PreviousTrend (1 for up, -1 for down)
+		/// and appears only when BoxValue matches the position kind. Missing Bars gives a label
+		/// with no number. A null info or position is caught and shows as empty text.
+		/// </summary>
+		private string GetBarsText (PeriodInfo info)
+		{
+			try
+			{
+				var pos = info.Position.ToLower();
+				var value = string.Empty;
+				if (info.Bars.HasValue)
+				{
+					value = info.Bars.ToString();
+				}
+
+				if (pos.Contains("top"))
+				{
+					if (info.BoxValue == BoxValues.Top)
+					{
+
+						if (info.PreviousTrend == 1)
+						{
+							return string.Format("TOP {0} ▲", value);
+						}
+
+						if (info.PreviousTrend == -1)
+						{
+							return string.Format("TOP {0} ▼", value);
+						}
+					}
+
+					return string.Format("TOP {0}", value);
+				}
+				else if (pos.Contains("bot"))
+				{
+					if (info.BoxValue == BoxValues.Bottom)
+					{
+
+						if (info.PreviousTrend == 1)
+						{
+							return string.Format("BOTTOM {0} ▲", value);
+						}
+
+						if (info.PreviousTrend == -1)
+						{
+							return string.Format("BOTTOM {0} ▼", value);
+						}
+					}
+
+					return string.Format("BOTTOM {0}", value);
+				}
+				else if (pos.Equals("null") || pos.Equals("exit"))
+				{
+					return string.Empty;
+				}
+				else
+				{
+					if (info.BoxValue == BoxValues.Neutral || info.BoxValue == BoxValues.NewInside)
+					{
+						if (info.PreviousTrend == 1)
+						{
+							return string.Format("{0} ▲", value);
+						}
+
+						if (info.PreviousTrend == -1)
+						{
+							return string.Format("{0} ▼", value);
+						}
+					}
+
+					return value;
+				}
+			}
+			catch (Exception)
+			{
+				return string.Empty;
+			}
+		}
+
+		/// <summary>
+		/// Looks up current and historical data again for the exchange the chart window already
+		/// shows. The chart is refreshed even when no current data is found. SingleOrDefault throws
+		/// if two entries share an index.
+		/// </summary>
+		internal void UpdateChart(ChartBreadthWindow chartBreadth)
+		{
+			var currentBreadth = MarketBreath.SingleOrDefault(x => x.Index == chartBreadth.HistoricalBreadth.ExchangeIndex);
+			HistoricalBreadth metrics = null;
+			if (ExchangeMetrics != null)
+			{
+				metrics = ExchangeMetrics.SingleOrDefault(x => x.ExchangeIndex == chartBreadth.HistoricalBreadth.ExchangeIndex);			
+			}
+
+			if (currentBreadth != null)
+			{
+				chartBreadth.CurrentBreadthData = currentBreadth;
+				chartBreadth.HistoricalBreadth = metrics;
+
+			}
+
+			chartBreadth.UpdateChartInfo();
+			chartBreadth.UpdateLayout();
+		}
+
+		/// <summary>
+		/// Points all four gauges at one exchange index. An index with no matching entry leaves the
+		/// labels and cells unchanged. SetMainWindow is called before InitGauge so each gauge has
+		/// its window before it initialises.
+		/// </summary>
+		internal void SetBreathValues(int index)
+		{
+			if (MarketBreath != null)
+			{
+				BreathRibbonWeekly.SetMainWindow(mainWindow);
+				BreathRibbonDaily.SetMainWindow(mainWindow);
+				BreathRibbon240.SetMainWindow(mainWindow);
+				BreathRibbon60.SetMainWindow(mainWindow);
+
+				BreathRibbonWeekly.ExchangeIndex = index;
+				BreathRibbonDaily.ExchangeIndex = index;
+				BreathRibbon240.ExchangeIndex = index;
+				BreathRibbon60.ExchangeIndex = index;
+
+				var data = MarketBreath.SingleOrDefault(x => x.Index == index);
+				HistoricalBreadth tmpMetrics = null;
+				if (ExchangeMetrics != null)
+				{
+					tmpMetrics = ExchangeMetrics.SingleOrDefault(x => x.ExchangeIndex == index);
+				}
+
+				if (data != null)
+				{
+					ExchangeSymbol = data.Symbol;
+
+					// Clears the paragraph popup first so a previous exchange's text does not
+					// remain. The button stays hidden unless the new exchange has a paragraph.
+					LblBreadthTitle.Content = string.Empty;
+					TbxBreadthParagraph.Text = string.Empty;
+					BtnBreadthParagraph.Visibility = Visibility.Hidden;
+
+					LblBreadthSectionTitle.Content = String.Format("DRANOVAN Breadth Charts and Odometers for {0}", data.Title);
+					if (!string.IsNullOrEmpty(data.Paragraph))
+					{
+						LblBreadthTitle.Content = data.Title;
+						TbxBreadthParagraph.Text = data.Paragraph;
+						BtnBreadthParagraph.Visibility = Visibility.Visible;
+					}
+
+					BreathRibbonWeekly.BreatData = data;
+					BreathRibbonDaily.BreatData = data;
+					BreathRibbon240.BreatData = data;
+					BreathRibbon60.BreatData = data;
+
+					// When no historical metrics exist yet, the gauges keep the Metrics they
+					// already had.
+					if (tmpMetrics != null)
+					{
+						BreathRibbonWeekly.Metrics = tmpMetrics;
+						BreathRibbonDaily.Metrics = tmpMetrics;
+						BreathRibbon240.Metrics = tmpMetrics;
+						BreathRibbon60.Metrics = tmpMetrics;
+					}
+
+					BreathRibbonWeekly.Exchange = data.Title;
+					BreathRibbonDaily.Exchange = data.Title;
+					BreathRibbon240.Exchange = data.Title;
+					BreathRibbon60.Exchange = data.Title;
+
+					BreathRibbonWeekly.InitGauge();
+					BreathRibbonDaily.InitGauge();
+					BreathRibbon240.InitGauge();
+					BreathRibbon60.InitGauge();
+
+					SetCellValues(data);
+				}
+			}
+		}
+
+		/// <summary>
+		/// GetBarsText and GetCellColor tolerate a null period. The flash, peelback and level
+		/// labels need the null checks below, and a null period leaves those cells showing their
+		/// previous values.
+		/// </summary>
+		private void SetCellValues(ExchangeCurrentBreadthData data)
+		{
+			WeeklyBars.Text = GetBarsText(data.WeeklyOriginal);
+			DailyBars.Text = GetBarsText(data.DailyOriginal);
+			Min240Bars.Text = GetBarsText(data.Minutes240Original);
+			Min60Bars.Text = GetBarsText(data.Minutes60Original);
+
+			WeeklyBars.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString(GetCellColor(data.WeeklyOriginal)));
+			DailyBars.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString(GetCellColor(data.DailyOriginal)));
+			Min240Bars.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString(GetCellColor(data.Minutes240Original)));
+			Min60Bars.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString(GetCellColor(data.Minutes60Original)));
+
+			WeeklyBackground.BorderBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(GetCellColor(data.WeeklyOriginal)));
+			DailyBackground.BorderBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(GetCellColor(data.DailyOriginal)));
+			Min240Background.BorderBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(GetCellColor(data.Minutes240Original)));
+			Min60Background.BorderBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(GetCellColor(data.Minutes60Original)));
+
+			if (data.WeeklyOriginal != null)
+			{
+				SetCellFlash(data.WeeklyOriginal, WeeklyBackground);
+				SetCellPeelback(data.WeeklyOriginal, WeeklyPeelback);
+
+				LblWTop.Text = data.WeeklyOriginal.Top.ToString();
+				LblWCtr.Text = data.WeeklyOriginal.Center.ToString();
+				LblWBot.Text = data.WeeklyOriginal.Bottom.ToString();
+			}
+
+			if (data.DailyOriginal != null)
+			{
+				SetCellFlash(data.DailyOriginal, DailyBackground);
+				SetCellPeelback(data.DailyOriginal, DailyPeelback);
+
+				LblDTop.Text = data.DailyOriginal.Top.ToString();
+				LblDCtr.Text = data.DailyOriginal.Center.ToString();
+				LblDBot.Text = data.DailyOriginal.Bottom.ToString();
+			}
+
+			if (data.Minutes240Original != null)
+			{
+				SetCellFlash(data.Minutes240Original, Min240Background);
+				SetCellPeelback(data.Minutes240Original, Min240Peelback);
+
+				Lbl240Top.Text = data.Minutes240Original.Top.ToString();
+				Lbl240Ctr.Text = data.Minutes240Original.Center.ToString();
+				Lbl240Bot.Text = data.Minutes240Original.Bottom.ToString();
+			}
+
+			if (data.Minutes60Original != null)
+			{
+				SetCellFlash(data.Minutes60Original, Min60Background);
+				SetCellPeelback(data.Minutes60Original, Min60Peelback);
+
+				Lbl60Top.Text = data.Minutes60Original.Top.ToString();
+				Lbl60Ctr.Text = data.Minutes60Original.Center.ToString();
+				Lbl60Bot.Text = data.Minutes60Original.Bottom.ToString();
+			}
+		}
+
+		/// <summary>
+		/// Loads historical metrics and hands the selected exchange's entry to all gauges, even
+		/// when that entry is null. Returns false while the provider has no metrics. The cast
+		/// requires CbxMetrics to have a selection.
+		/// </summary>
+		internal bool PopulateGaugesHistoricalData()
+		{
+			mainWindow.DataProvider.PopulateMetricsData();
+
+			if (mainWindow.DataProvider.ExchangeMetrics != null)
+			{
+				ExchangeMetrics = mainWindow.DataProvider.ExchangeMetrics;
+
+				var tempMetrics =
+					ExchangeMetrics.SingleOrDefault(x =>
+						x.ExchangeIndex == (int)CbxMetrics.SelectedValue);
+
+				BreathRibbonWeekly.Metrics = tempMetrics;
+				BreathRibbonDaily.Metrics = tempMetrics;
+				BreathRibbon240.Metrics = tempMetrics;
+				BreathRibbon60.Metrics = tempMetrics;
+
+				mainWindow.PageHeaGrid.RefreshHeatmap();
+
+				return true;
+			}
+
+			return false;
+		}
+
+		#region EventHandler
+
+		private void CbxMetrics_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			ComboBox cbx = sender as ComboBox;
+
+			if (cbx != null)
+				if (cbx.SelectedValue != null)
+					SetBreathValues((int)cbx.SelectedValue);
+		}
+
+		/// <summary>
+		/// Clears the scanner grid's open symbol paragraph, then toggles this popup.
+		/// </summary>
+		private void BtnBreadthParagraph_OnClick(object sender, RoutedEventArgs e)
+		{
+			mainWindow.PageScanner.ScannerGrid.OpenSymbolParagraph = null;
+			if (PopBreadthParagraph.IsOpen)
+			{
+				PopBreadthParagraph.IsOpen = false;
+			}
+			else
+			{
+				PopBreadthParagraph.IsOpen = true;
+			}
+		}
+
+		private void BtnCloseBreadthParagraph_OnClick(object sender, RoutedEventArgs e)
+		{
+			PopBreadthParagraph.IsOpen = false;
+			// Marks the click handled so it stops routing here.
+			e.Handled = true;
+		}
+
+		private void BtnCloseLegend_OnClick(object sender, RoutedEventArgs e)
+		{
+			PopLegend.IsOpen = false;
+			e.Handled = true;
+		}
+
+		private void BtnLegend_OnClick(object sender, RoutedEventArgs e)
+		{
+			PopLegend.IsOpen = true;
+		}
+
+		private void BtnPriceChart_OnClick(object sender, RoutedEventArgs e)
+		{
+			var win = new ChartPriceWindow(mainWindow, ExchangeSymbol, Timeframes.Daily);
+			win.Owner = mainWindow;
+			win.Show();
+		}
+
+		/// <summary>
+		/// Passes null to the chart window when no item in DataList matches ExchangeSymbol. More
+		/// than one match throws.
+		/// </summary>
+		private void BtnChart_OnClick(object sender, RoutedEventArgs e)
+		{
+			var de = mainWindow.DataProvider.DataList.SingleOrDefault(x => x.Symbol == ExchangeSymbol);
+
+			var win = new ChartLandscapeWindow(mainWindow, de);
+			win.Owner = mainWindow;
+			win.Show();
+		}
+
+		private void Hyperlink_OnRequestNavigate (object sender, RequestNavigateEventArgs e)
+		{
+			System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(e.Uri.AbsoluteUri));
+			e.Handled = true;
+		}
+
+		private void BreathRibbonWeekly_Loaded(object sender, RoutedEventArgs e)
+		{
+
+		}
+
+		#endregion EventHandler
+	}
+}
