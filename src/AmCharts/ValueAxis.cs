@@ -1,4 +1,3 @@
-using AmCharts.Windows.Stock;
 
 namespace AmCharts
 {

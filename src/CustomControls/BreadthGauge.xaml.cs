@@ -143,22 +143,23 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             {
                 bool b = true;
                 if (Metrics == null)
+                {
                     b = mainWindow.PageScanner.Ribbon.SectionBreadth.PopulateGaugesHistoricalData();
+
+                    // That fills only the scanner ribbon's gauges, so this gauge takes its own
+                    // exchange's history.
+                    if (b)
+                        Metrics = mainWindow.DataProvider.ExchangeMetrics.SingleOrDefault(x => x.ExchangeIndex == ExchangeIndex);
+                }
 
                 // chartData is only filled by InitGauge when Metrics exists, so rebuild it after
                 // history is loaded.
                 if (chartData == null && Metrics != null)
                     InitGauge();
 
+                // chartData only tells whether this timeframe has history; the window reads Metrics.
                 if (b && chartData != null && chartData.Count > 0)
                 {
-                    // Keep the newest 200, e.g. 350 entries copy from index 150.
-                    if (chartData.Count > 200)
-                    {
-                        var tmp = new HistoricalBreadthEntry[200];
-                        chartData.CopyTo(chartData.Count - 200, tmp, 0, 200);
-                        chartData = tmp.ToList();
-                    }
                     new ChartBreadthWindow(mainWindow, Metrics, BreatData, Title) { Owner = mainWindow }.Show();
                 }
             }

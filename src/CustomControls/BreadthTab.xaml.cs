@@ -437,7 +437,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
 		private void BtnPriceChart_OnClick(object sender, RoutedEventArgs e)
 		{
-			var window = new ChartPriceWindow(mainWindow, Info.BreadthData.Symbol, Timeframes.Daily)
+			var window = new ChartPriceWindow(mainWindow, Info.BreadthData.Symbol, Code.Data.Enums.Timeframes.Daily)
 			{
 				Owner = mainWindow
 			};

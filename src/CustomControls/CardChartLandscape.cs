@@ -38,7 +38,8 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             try
             {
                 // The flag makes a call that arrives while another is still running do nothing. It
-                // is cleared only after the values are set and the spinner is hidden.
+                // is cleared after the values are set and the spinner is hidden, or when that fails,
+                // so the next call draws again.
                 if (!this.isUpdating)
                 {
                     this.isUpdating = true;
@@ -49,7 +50,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             }
             catch
             {
-                this.Update();
+                this.isUpdating = false;
             }
         }
 

@@ -14,14 +14,12 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using AmCharts.Windows;
 using AmCharts.Windows.XY;
-using AmCharts.Windows.Stock;
 using DRANOVAN.Scanner.Elements.Code.Data;
 using DRANOVAN.Scanner.Elements.Code.Data.Charts;
 using DRANOVAN.Scanner.Elements.Code.Data.Filtering;
 using DRANOVAN.Scanner.Elements.Code.Data.Main;
 using DRANOVAN.Scanner.Elements.Code.Data.Enums;
 using DRANOVAN.Scanner.Elements.Code.Helpers;
-using DRANOVAN.Scanner.Elements.Code.Helpers.Interfaces;
 using DRANOVAN.Scanner.Elements.CustomControls.SCXCharts;
 using DRANOVAN.Scanner.Elements.Windows;
 using ComboBox = System.Windows.Controls.ComboBox;
@@ -682,7 +680,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                     CultureInfo.InvariantCulture
                 );
 
-            if (entry.Betas.QualityScore < min || entry.Betas.QualityScore > max)
+            if (entry.Betas.QualityScore >= min && entry.Betas.QualityScore <= max)
                 return true;
 
             return false;
@@ -997,7 +995,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 {
                     ActiveItem = DataList.SingleOrDefault(x => x.Symbol == ActiveSymbol);
 
-                    if (ActiveItem != null) ActiveItem.Symbol = processedSymbol;
+                    if (ActiveItem != null) processedSymbol = ActiveItem.Symbol;
                 }
 
                 PopulateChartsPanelPriceChart(resetZoom);

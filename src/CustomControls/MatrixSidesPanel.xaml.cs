@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using DRANOVAN.Scanner.Elements.Code.Data.Enums;
-using DRANOVAN.Scanner.Elements.Code.Helpers.Constants;
 using Colors = DRANOVAN.Scanner.Elements.Code.Helpers.Constants.Colors;
 
 namespace DRANOVAN.Scanner.Elements.CustomControls
@@ -50,8 +49,8 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
         /// <summary>
         /// Toggles each side once, so every side is switched on only when the list starts empty;
-        /// calling it again switches them all off. Long and Short join the list but have no button
-        /// to highlight. Listeners are notified six times, once per side.
+        /// calling it again switches them all off. Listeners are notified four times, once per
+        /// side.
         /// </summary>
         public void Initialize()
         {
@@ -59,8 +58,6 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             AddRemoveSort(TradeSides.DShort);
             AddRemoveSort(TradeSides.WLong);
             AddRemoveSort(TradeSides.WShort);
-            AddRemoveSort(TradeSides.Long);
-            AddRemoveSort(TradeSides.Short);
         }
 
         private void AddRemoveSort(TradeSides side)

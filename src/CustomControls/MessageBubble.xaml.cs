@@ -1,5 +1,4 @@
 using DRANOVAN.Scanner.Elements.Code.Data.Main;
-using DRANOVAN.Scanner.Elements.Code.Helpers.Constants;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows;

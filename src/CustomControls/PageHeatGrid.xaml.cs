@@ -10,9 +10,7 @@ using System.Windows.Navigation;
 using DRANOVAN.Scanner.Elements.Code.Data.Breadth;
 using DRANOVAN.Scanner.Elements.Code.Data.Enums;
 using DRANOVAN.Scanner.Elements.Code.Data.Main;
-using DRANOVAN.Scanner.Elements.Code.Database;
 using DRANOVAN.Scanner.Elements.Code.Helpers;
-using DRANOVAN.Scanner.Elements.Main;
 using DRANOVAN.Scanner.Elements.Windows;
 
 namespace DRANOVAN.Scanner.Elements.CustomControls
@@ -412,7 +410,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
         {
             // Opens the link with the shell's default handler. Marking the event handled keeps WPF
             // from also trying to navigate.
-            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
+            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
             e.Handled = true;
         }
 

@@ -12,7 +12,6 @@ using DRANOVAN.Scanner.Elements.Code.Data.Filtering;
 using DRANOVAN.Scanner.Elements.Code.Data.Main;
 using DRANOVAN.Scanner.Elements.Code.Helpers;
 using DRANOVAN.Scanner.Elements.Windows;
-using Xceed.Wpf.Toolkit.Zoombox;
 using Constants = DRANOVAN.Scanner.Elements.Code.Helpers.Constants;
 using Logger = DRANOVAN.Scanner.Elements.Code.Helpers.Logger;
 using Path = System.IO.Path;
@@ -69,12 +68,25 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 				this.NavMatrix.Visibility = Visibility.Visible;
 			}
 			
-			// NavMatrix gets no SetParent call here, unlike the other large nav buttons.
 			this.NavDash.SetParent(this.mainWindow);
+			this.NavMatrix.SetParent(this.mainWindow);
 			this.HeatGridEtfs.SetParent(this.mainWindow);
 			this.NavForex.SetParent(this.mainWindow);
 			this.NavFutures.SetParent(this.mainWindow);
 			this.HeatGridIndices.SetParent(this.mainWindow);
+
+			this.NavDash.PrevLeftUp = BorderScanner_OnMouseUp;
+			this.NavMatrix.PrevLeftUp = BorderMatrix_OnMouseUp;
+			this.HeatGridEtfs.PrevLeftUp = BorderETF_OnMouseUp;
+			this.HeatGridIndices.PrevLeftUp = BorderIndices_OnMouseUp;
+			this.NavForex.PrevLeftUp = BorderCurrencies_OnMouseUp;
+			this.NavFutures.PrevLeftUp = BorderFutures_OnMouseUp;
+
+			foreach(var dynamicList in this.dynamicLists) {
+				var navButton = new NavButton(dynamicList);
+				navButton.SetParent(this.mainWindow);
+				this.LbLists.Items.Add(navButton);
+			}
 
 			PopulateCustomLists();
 
@@ -166,9 +178,9 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 		}
 
 		private void PageMain_OnMouseDown(object sender, MouseButtonEventArgs e) {
-			// The page acts as a drag handle for the window. DragMove is called only for the left
-			// button.
-			if(e.ChangedButton == MouseButton.Left) {
+			// The page's own background acts as a drag handle for the window. DragMove is called
+			// only for the left button and not over a control, whose MouseUp it would swallow.
+			if(e.ChangedButton == MouseButton.Left && e.Source == sender) {
 				this.mainWindow.DragMove();
 			}
 		}

@@ -88,7 +88,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 
 		private void Hyperlink_OnRequestNavigate(object sender, RequestNavigateEventArgs e) {
 			// The link opens with the shell's default handler for the URI.
-			Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
+			Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
 			e.Handled = true;
 		}
 

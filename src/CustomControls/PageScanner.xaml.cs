@@ -85,7 +85,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 		private void Hyperlink_OnRequestNavigate(object sender, RequestNavigateEventArgs e) {
 			// The link opens in the default shell handler. Marking the event handled stops further
 			// navigation processing.
-			Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
+			Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
 			e.Handled = true;
 		}
 

@@ -30,6 +30,19 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             this.mainWindow = mainWindow;
             navigationHandler = mainWindow.NavigationHandler;
 
+            // Each assignment adds the handler again, so the buttons are joined here once.
+            NavHome.PrevLeftUp = BorderHome_OnMouseUp;
+            NavDash.PrevLeftUp = BorderScanner_OnMouseUp;
+            NavMatrix.PrevLeftUp = BorderMatrix_OnMouseUp;
+            NavMyTrades.PrevLeftUp = BorderMyTrades_OnMouseUp;
+            NavIndices.PrevLeftUp = BorderIndices_OnMouseUp;
+            NavEtfs.PrevLeftUp = BorderETF_OnMouseUp;
+            NavForex.PrevLeftUp = BorderCurrencies_OnMouseUp;
+            NavFutures.PrevLeftUp = BorderFutures_OnMouseUp;
+            NavQuickNav.PrevLeftUp = BorderQuickNavSettings_OnMouseUp;
+            NavEdit.PrevLeftUp = BorderEditLists_OnMouseUp;
+            NavAddList.PrevLeftUp = BorderNewList_OnMouseUp;
+
             #region Set Nav Visibility
 
             // QuickNavigationList must already be assigned before this runs, because both calls
@@ -70,8 +83,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
         #region Navigation Methods
         /// <summary>
-        /// These handlers are named by string from the markup, so they are excluded from renaming;
-        /// a renamed handler would no longer match its event hookup.
+        /// These handlers are joined to their buttons through PrevLeftUp in Initialize.
         /// </summary>
         [Obfuscation(Exclude = true)]
         private void BorderHome_OnMouseUp(object sender, MouseButtonEventArgs e)
@@ -236,8 +248,14 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 LbCustomLists.Items.Add(customList);
             }
 
-            // This control is only emptied here and is never filled.
             LbDynamicLists.Items.Clear();
+            foreach (var list in QuickNavigationList.DynamicLists)
+            {
+                var dynamicList = new NavButton(list);
+                dynamicList.SetParent(mainWindow);
+
+                LbDynamicLists.Items.Add(dynamicList);
+            }
         }
         #endregion Navigation Visibility
 

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Navigation;
-using GammaGauge;
 using log4net;
 using DRANOVAN.Scanner.Elements.Code.Data.Breadth;
 using DRANOVAN.Scanner.Elements.Code.Data.Enums;
@@ -559,7 +558,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
 		private void Hyperlink_OnRequestNavigate (object sender, RequestNavigateEventArgs e)
 		{
-			System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(e.Uri.AbsoluteUri));
+			System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
 			e.Handled = true;
 		}
 

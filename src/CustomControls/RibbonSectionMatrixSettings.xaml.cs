@@ -9,7 +9,6 @@ using DRANOVAN.Scanner.Elements.Code.Data.Enums;
 using DRANOVAN.Scanner.Elements.Code.Data.Filtering;
 using DRANOVAN.Scanner.Elements.Code.Helpers;
 using DRANOVAN.Scanner.Elements.Windows;
-using Xceed.Wpf.Toolkit.Core;
 
 #endregion
 
@@ -126,7 +125,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
         }
 
         /// <summary>
-        /// Columns are hidden first, then the current panel choices go into the filter conditions
+        /// Columns are set first, then the current panel choices go into the filter conditions
         /// and the grid is filtered again. The flag is raised for the whole pass and lowered at the
         /// end.
         /// </summary>
@@ -169,20 +168,15 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
         }
 
         /// <summary>
-        /// Hides columns 2 to 5 and every column named in the scanner column list. Each tag must
-        /// parse as an integer that is a valid column index, or this throws.
+        /// Shows the matrix columns chosen in the page's column list and hides the others. Each
+        /// tag must parse as an integer that is a valid column index, or this throws.
         /// </summary>
         internal void ClearSettingsValues()
         {
-            HideShowColumn(false, 2);
-            HideShowColumn(false, 3);
-            HideShowColumn(false, 4);
-            HideShowColumn(false, 5);
-
-            foreach (var checkComboBoxItem in Common.GetScannerColumnsList())
+            foreach (var checkComboBoxItem in Common.GetMatrixColumnsList())
             {
                 var i = int.Parse(checkComboBoxItem.Tag);
-                HideShowColumn(false, i);
+                HideShowColumn(pageMatrix.ColumnsList.Contains(i), i);
             }
         }
 
@@ -232,8 +226,17 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             pageMatrix.MatrixGrid.ResetGrid();
         }
 
+        /// <summary>
+        /// The null check covers the value set while the control loads, before Initialize has set
+        /// the page.
+        /// </summary>
         private void NumBeta_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            if (pageMatrix == null)
+                return;
+
+            pageMatrix.BetaVal = (int)e.NewValue;
+            mainWindow.DataProvider.ChangeActiveBeta(pageMatrix.BetaVal);
         }
 
         private void PanelSignalSettings_OnActiveSortChanged(object sender, EventArgs e)
@@ -253,9 +256,9 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
         {
             #region Signal Buttons
 
-            // Signal buttons follow the chosen sides. No sides hides all six buttons, one side
-            // shows the long or short set, and two sides show all six. Other counts leave the
-            // buttons as they were.
+            // Signal buttons follow the chosen sides. No sides hides all six buttons, long sides
+            // alone show the long set, short sides alone the short set, and both kinds show all
+            // six.
             if (PanelSideSettings.SidesList.Count == 0)
             {
                 PanelSignalSettings.BtnBreakouts.Visibility = Visibility.Collapsed;
@@ -266,7 +269,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 PanelSignalSettings.BtnDowntrendReversals.Visibility = Visibility.Collapsed;
             }
 
-            if (PanelSideSettings.SidesList.Count == 1)
+            if (PanelSideSettings.SidesList.Count > 0)
             {
                 // A long side on either timeframe shows breakouts, uptrend support and downtrend
                 // reversals.
@@ -281,8 +284,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                     PanelSignalSettings.BtnDowntrendReversals.Visibility = Visibility.Visible;
                 }
 
-                // A short side shows breakdowns, uptrend reversals and downtrend resistance. If
-                // one list held both a long and a short side, this block runs last and wins.
+                // A short side shows breakdowns, uptrend reversals and downtrend resistance.
                 if (PanelSideSettings.SidesList.Contains(TradeSides.DShort) ||
                     PanelSideSettings.SidesList.Contains(TradeSides.WShort))
                 {
@@ -295,7 +297,8 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 }
             }
 
-            if (PanelSideSettings.SidesList.Count == 2)
+            if (PanelSideSettings.SidesList.Any(x => x == TradeSides.DLong || x == TradeSides.WLong) &&
+                PanelSideSettings.SidesList.Any(x => x == TradeSides.DShort || x == TradeSides.WShort))
             {
                 PanelSignalSettings.BtnBreakouts.Visibility = Visibility.Visible;
                 PanelSignalSettings.BtnBreakdowns.Visibility = Visibility.Visible;
@@ -451,9 +454,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             SliderQScore.HigherValue = pageMatrix.FilterConditions.HigherQScore;
             SliderQScore.LowerValue = pageMatrix.FilterConditions.LowerQScore;
 
-            // The price range is set to 0 to 500 before the default prices are applied.
+            // The price range is set to 0 to 10000, as in Initialize, before the default prices
+            // are applied.
             SliderPrice.Minimum = 0;
-            SliderPrice.Maximum = 500;
+            SliderPrice.Maximum = 10000;
             SliderPrice.HigherValue = pageMatrix.FilterConditions.MaxPrice;
             SliderPrice.LowerValue = pageMatrix.FilterConditions.MinPrice;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using DRANOVAN.Scanner.Elements.Code.Data.Common;
 using DRANOVAN.Scanner.Elements.Code.Data.Enums;
 using DRANOVAN.Scanner.Elements.Code.Data.Filtering;
 using DRANOVAN.Scanner.Elements.Code.Helpers;
@@ -56,6 +55,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             pageScanner.FilterConditions.InstrumentFilters.Clear();
 
             this.categoriesList = this.mainWindow.DataProvider.InstrumentCategories;
+            CategoriesPanel.ItemsSource = this.categoriesList;
 
             // The sorting panel is initialised before SetSettingsValues applies the restored
             // values.
@@ -141,12 +141,6 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             else
             {
                 Sort60.SetSort(pageScanner.FilterConditions.SortingConditions.SortBy60);
-            }
-
-            //Categories
-            foreach (string category in Constants.Application.DefaultFilterCategories)
-            {
-                AddFilterCategory(category);
             }
 
             // The grid is filtered once, after all values are in place, instead of after each
@@ -237,7 +231,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 // The config file is only overwritten while the scanner page is the active
                 // navigation item. Changes made from other pages affect the grid but are not
                 // saved.
-                if (mainWindow.NavigationHandler.activeNavItem == Enums.PageTypes.Scanner)
+                if (mainWindow.NavigationHandler.activeNavItem == Navigation.Dashboard)
                 {
                     ConfigFileService.OverwriteConfig<FilterConditions>("scannerfilters",
                         pageScanner.FilterConditions);
@@ -299,7 +293,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             SliderNavW.LowerValue = pageScanner.FilterConditions.MinNavW;
 
 
-            if (mainWindow.NavigationHandler.activeNavItem == Enums.PageTypes.Scanner)
+            if (mainWindow.NavigationHandler.activeNavItem == Navigation.Dashboard)
             {
                 ConfigFileService.OverwriteConfig<FilterConditions>("scannerfilters",
                     pageScanner.FilterConditions);
@@ -337,7 +331,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 {
                     RemoveFilterCategory(checkbox.Tag.ToString());
                 }
-                if (mainWindow.NavigationHandler.activeNavItem == Enums.PageTypes.Scanner)
+                if (mainWindow.NavigationHandler.activeNavItem == Navigation.Dashboard)
                 {
                     ConfigFileService.OverwriteConfig<FilterConditions>("scannerfilters",
                     pageScanner.FilterConditions);
@@ -457,7 +451,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 pageScanner.FilterConditions.MinNavW = SliderNavW.LowerValue;
                 pageScanner.FilterConditions.MaxNavW = SliderNavW.HigherValue;
 
-                if (mainWindow.NavigationHandler.activeNavItem == Enums.PageTypes.Scanner)
+                if (mainWindow.NavigationHandler.activeNavItem == Navigation.Dashboard)
                 {
                     ConfigFileService.OverwriteConfig<FilterConditions>("scannerfilters",
                     pageScanner.FilterConditions);
@@ -473,7 +467,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             pageScanner.FilterConditions.MinPrice = SliderPrice.LowerValue;
             pageScanner.FilterConditions.MaxPrice = SliderPrice.HigherValue;
 
-            if (mainWindow.NavigationHandler.activeNavItem == Enums.PageTypes.Scanner)
+            if (mainWindow.NavigationHandler.activeNavItem == Navigation.Dashboard)
             {
                 ConfigFileService.OverwriteConfig<FilterConditions>("scannerfilters",
                 pageScanner.FilterConditions);

@@ -9,13 +9,11 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using AmCharts.Windows.Core;
 using AmCharts.Windows.Primitives;
 using AmCharts.Windows.XY;
 using log4net;
 using MoreLinq;
 using Newtonsoft.Json;
-using DRANOVAN.Scanner.Elements.Code.Configuration;
 using DRANOVAN.Scanner.Elements.Code.Data.Charts;
 using DRANOVAN.Scanner.Elements.Code.Data.Enums;
 using DRANOVAN.Scanner.Elements.Code.Data.Filtering;
@@ -374,12 +372,12 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
             // A slider sitting at either end counts as unbounded. Both comparisons are strict, so
             // a price exactly equal to a set bound is excluded, and a null price fails both.
-            if (minPrice == pageScanner.Ribbon.SectionMatrixSettings.SliderPrice.Minimum)
+            if (minPrice == pageScanner.Ribbon.SectionSorting.SliderPrice.Minimum)
             {
                 minPrice = 0;
             }
 
-            if (maxPrice == pageScanner.Ribbon.SectionMatrixSettings.SliderPrice.Maximum)
+            if (maxPrice == pageScanner.Ribbon.SectionSorting.SliderPrice.Maximum)
             {
                 maxPrice = 999999999;
             }
@@ -758,9 +756,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                     ActiveItem = DataList.SingleOrDefault(x => x.Symbol == ActiveSymbol);
                     if (ActiveItem != null)
                     {
-                        // This writes processedSymbol into the entry's own Symbol, not the other
-                        // way round.
-                        ActiveItem.Symbol = processedSymbol;
+                        processedSymbol = ActiveItem.Symbol;
                     }
                 }
 

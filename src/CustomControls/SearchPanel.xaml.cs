@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media.Imaging;
 using DRANOVAN.Scanner.Elements.Code.Data.Main;
 using DRANOVAN.Scanner.Elements.Code.Helpers;
 using DRANOVAN.Scanner.Elements.Windows;
@@ -25,7 +26,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 			// mainWindow is still null here, so this call does nothing; PopulateSymbols must be
 			// called again after SetParent to fill the list.
 			this.PopulateSymbols();
-			var searchIcon = new Uri( Constants.Images.Search );
+			this.ImgSearchTab.Source = new BitmapImage( new Uri( Constants.Images.Search ) );
 		}
 
 		public AutoCompleteFilterPredicate<object> SearchFilter
@@ -33,9 +34,9 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 			get
 			{
 				// Matching is a case-insensitive substring test on the description, and every item
-				// is assumed to be a DataEntry.
+				// is assumed to be a DataEntry; an item without a description never matches.
 				return (searchText, obj) =>
-					(obj as DataEntry).InstrumentDescription.ToLower().Contains(searchText.ToLower());
+					(obj as DataEntry).InstrumentDescription?.ToLower().Contains(searchText.ToLower()) == true;
 			}
 		}
 
@@ -56,13 +57,13 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 		internal void ExpandSearch() {
 			Common.ExpandPanel( this.Panel );
 			this.searchExpanded = true;
-			var closeIcon = new Uri( Constants.Images.Close );
+			this.ImgSearchTab.Source = new BitmapImage( new Uri( Constants.Images.Close ) );
 		}
 
 		internal void CollapseSearch() {
 			Common.CollapsePanel( this.Panel );
 			this.searchExpanded = false;
-			var searchIcon = new Uri( Constants.Images.Search );
+			this.ImgSearchTab.Source = new BitmapImage( new Uri( Constants.Images.Search ) );
 		}
 
 		/**
@@ -87,7 +88,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 
 			// The emptied filter is only saved while the scanner view is active, but the grid is
 			// always refiltered.
-			if ( this.mainWindow.NavigationHandler.activeNavItem == NavigationHandler.NavItem.Scanner ) {
+			if ( this.mainWindow.NavigationHandler.activeNavItem == Code.Data.Enums.Navigation.Dashboard ) {
 				ConfigFileService.OverwriteConfig<FilterConditions>( "scannerfilters", this.mainWindow.PageScanner.FilterConditions );
 			}
 			this.mainWindow.PageScanner.ScannerGrid.FilterGrid();

@@ -152,10 +152,9 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
         internal void ClearSettingsValues()
         {
-            // Scanner column indices are hidden before the panel's own list; on the matrix panel
-            // these same indices are applied to the matrix grid, so it must have at least as many
-            // columns or this throws.
-            foreach(CheckComboBoxItem item in Common.GetScannerColumnsList())
+            // The columns of this panel's own grid are hidden before the panel's own list is
+            // cleared.
+            foreach(CheckComboBoxItem item in IsMatrixPanel ? Common.GetMatrixColumnsList() : Common.GetScannerColumnsList())
             {
                 var index = int.Parse(item.Tag);
                 HideShowColumn(false, index);
@@ -269,7 +268,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 // scanner or matrix view is active.
                 switch (mainWindow.NavigationHandler.activeNavItem)
                 {
-                    case Code.Data.Enums.Navigation.Scanner:
+                    case Code.Data.Enums.Navigation.Dashboard:
                     case Code.Data.Enums.Navigation.Matrix:
                         ConfigFileService.OverwriteConfig<FilterConditions>("scannerfilters", pageScanner.FilterConditions);
                         ConfigFileService.OverwriteConfig<FilterConditions>("matrixfilters", pageMatrix.FilterConditions);
@@ -368,11 +367,11 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             // categories apply. Rows with no trade signal are always left out of the report.
             if (pageMatrix.FilterConditions.InstrumentFilters.Count > 0)
             {
-                return pageMatrix.MatrixGrid.DataList.Where(x => x.TradeSignal != TradeSignals.NoTradeSignal && mainWindow.PageMatrix.MatrixGrid.FilterInstruments(x) && mainWindow.PageMatrix.MatrixGrid.FilterSignal(x) && mainWindow.PageMatrix.MatrixGrid.FilterSide(x) && mainWindow.PageMatrix.MatrixGrid.FilterRR(x) && mainWindow.PageMatrix.MatrixGrid.FilterQScore(x)).ToList();
+                return pageMatrix.MatrixGrid.DataList.Where(x => x.TradeSignal != TradeSignals.NONE && mainWindow.PageMatrix.MatrixGrid.FilterInstruments(x) && mainWindow.PageMatrix.MatrixGrid.FilterSignal(x) && mainWindow.PageMatrix.MatrixGrid.FilterSide(x) && mainWindow.PageMatrix.MatrixGrid.FilterRR(x) && mainWindow.PageMatrix.MatrixGrid.FilterQScore(x)).ToList();
             }
             else
             {
-                return pageMatrix.MatrixGrid.DataList.Where(x => x.TradeSignal != TradeSignals.NoTradeSignal && mainWindow.PageMatrix.MatrixGrid.FilterCategories(x) && mainWindow.PageMatrix.MatrixGrid.FilterSignal(x) && mainWindow.PageMatrix.MatrixGrid.FilterSide(x) && mainWindow.PageMatrix.MatrixGrid.FilterRR(x) && mainWindow.PageMatrix.MatrixGrid.FilterQScore(x)).ToList();
+                return pageMatrix.MatrixGrid.DataList.Where(x => x.TradeSignal != TradeSignals.NONE && mainWindow.PageMatrix.MatrixGrid.FilterCategories(x) && mainWindow.PageMatrix.MatrixGrid.FilterSignal(x) && mainWindow.PageMatrix.MatrixGrid.FilterSide(x) && mainWindow.PageMatrix.MatrixGrid.FilterRR(x) && mainWindow.PageMatrix.MatrixGrid.FilterQScore(x)).ToList();
             }
         }
     }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using DRANOVAN.Scanner.Elements.Code.Data.Filtering;
 using DRANOVAN.Scanner.Elements.Code.Data.Enums;
-using DRANOVAN.Scanner.Elements.Code.Helpers.Constants;
 using System;
 using System.Windows.Media;
 using Colors = DRANOVAN.Scanner.Elements.Code.Helpers.Constants.Colors;
@@ -37,6 +36,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             BtnBelow.SortByValue = new SortByValue("Below the Box", new List<BoxValues>() { BoxValues.Short, BoxValues.LSBottom });
             BtnNewBox.SortByValue = new SortByValue("New Box", new List<BoxValues>() { BoxValues.NewAbove, BoxValues.NewInside, BoxValues.NewBelow, BoxValues.New });
             BtnNeutral.SortByValue = new SortByValue("Neutral", new List<BoxValues>() { BoxValues.Neutral, BoxValues.Bottom, BoxValues.Top });
+
+            // Captions are the sort titles in capitals, as RemoveCustomSort restores "NO SORT".
+            foreach (var button in new[] { BtnNoSort, BtnTop, BtnBottom, BtnAbove, BtnBelow, BtnNewBox, BtnNeutral })
+                button.Title = button.SortByValue.Title.ToUpper();
 
             #endregion
 

@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using DRANOVAN.Scanner.Elements.Code.Data.Enums;
-using DRANOVAN.Scanner.Elements.Code.Data.GlobalObjects;
-using DRANOVAN.Scanner.Elements.Code.Helpers.Constants;
+using static DRANOVAN.Scanner.Elements.Code.Helpers.Constants;
 
 namespace DRANOVAN.Scanner.Elements.CustomControls
 {

@@ -51,7 +51,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
 
         private void Link_OnRequestNavigate(object sender, RequestNavigateEventArgs e)
         {
-            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
+            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
             // Marking the event handled stops the Hyperlink from also trying to navigate by
             // itself.
             e.Handled = true;

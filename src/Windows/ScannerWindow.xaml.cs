@@ -50,6 +50,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
             // This is set before any logging takes place, so that a log4net configuration can read
             // the log path from the environment.
             Environment.SetEnvironmentVariable("errorFilePath", Constants.Paths.log4netPath);
+            log4net.Config.XmlConfigurator.Configure(new FileInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log4net.config")));
 
             Logger log = Logger.GetInstance();
             log.LogInfo("Waiting for login input");
@@ -58,7 +59,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
 
             if (IsUserAuthenticated)
             {
-                 splashScreen = new SplashScreen("Elements\\Resources\\Images\\SplashLogo.jpg");
+                 splashScreen = new SplashScreen("Elements/Resources/Images/SplashLogo.jpg");
                  splashScreen.Show(false);
 
                 DataProvider = new DataProvider(this);

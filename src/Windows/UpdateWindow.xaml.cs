@@ -41,7 +41,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
 			updatingNow = true;
 			
 
-			Process.Start(Constants.Paths.InstallerUrl);
+			Process.Start(new ProcessStartInfo(Constants.Paths.InstallerUrl) { UseShellExecute = true });
 			Close();
 		}
 

@@ -526,7 +526,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         /// Depth-first search of the visual tree; the first element with the given name wins even
         /// if it is not a T, in which case null is returned without searching further.
         /// </summary>
-        internal static T FindVisualChildByName<T>(DependencyObject parent, string name)
+        internal static T FindVisualChildByName<T>(this DependencyObject parent, string name)
             where T : DependencyObject
         {
             for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
@@ -559,11 +559,11 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             {
                 new CheckComboBoxItem("Symbol", "0", false),
                 new CheckComboBoxItem("Instrument", "1", false),
-                new CheckComboBoxItem("Contract", "2", false),
-                new CheckComboBoxItem("Weekly", "3", false),
-                new CheckComboBoxItem("Daily", "4", false),
-                new CheckComboBoxItem("Minutes 240", "5", false),
-                new CheckComboBoxItem("Minutes 60", "6", false),
+                new CheckComboBoxItem("Contract", "6", false),
+                new CheckComboBoxItem("Weekly", "2", false),
+                new CheckComboBoxItem("Daily", "3", false),
+                new CheckComboBoxItem("Minutes 240", "4", false),
+                new CheckComboBoxItem("Minutes 60", "5", false),
             };
         }
 
@@ -636,7 +636,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         /// Returns true when the entry fits the plain per-timeframe filters, or, for a custom
         /// filter, when any one custom condition fits, with no title attached.
         /// </summary>
-        internal static bool FilterSortingOld(DataEntry entry, SortingConditions conditions)
+        internal static bool FilterSortingOld(this DataEntry entry, SortingConditions conditions)
         {
             var result = false;
             if (conditions.IsCustom)
@@ -785,14 +785,14 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
 
             var conditionFour = new SortingConditions
             {
-                SortByWeekly = new SortByValue("Custom sorting", new List<BoxValues>{BoxValues.Neutral, BoxValues.Bottom, BoxValues.Top}, maxValue:1),
+                SortByWeekly = new SortByValue("Custom sorting", new List<BoxValues>{BoxValues.Neutral, BoxValues.Bottom, BoxValues.Top}, previousTrend: 1),
                 SortByDaily = new SortByValue("Custom sorting", new List<BoxValues>{BoxValues.LSTop,BoxValues.Long}, new List<BoxValues>{BoxValues.Long, BoxValues.LSTop})
             };
             conditionFour.ConditionTitle = TradeSignalConditions.UptrendSupportInsideWeeklyPullbackDailyTop;
 
             var conditionFive = new SortingConditions
             {
-                SortByWeekly = new SortByValue("Custom sorting", new List<BoxValues>{BoxValues.Neutral, BoxValues.Bottom, BoxValues.Top}, maxValue:1),
+                SortByWeekly = new SortByValue("Custom sorting", new List<BoxValues>{BoxValues.Neutral, BoxValues.Bottom, BoxValues.Top}, previousTrend: 1),
                 SortByDaily = new SortByValue("Custom sorting", new List<BoxValues>{BoxValues.Bottom, BoxValues.Neutral}, 1, new List<BoxValues>{BoxValues.Neutral, BoxValues.Top})
             };
             conditionFive.ConditionTitle = TradeSignalConditions.UptrendSupportInsideWeeklyPullbackDailyBottom;
@@ -863,14 +863,14 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
 
             var conditionFour = new SortingConditions
             {
-                SortByWeekly = new SortByValue("Custom sorting", new List<BoxValues>{BoxValues.Neutral, BoxValues.Bottom, BoxValues.Top}, maxValue: -1),
+                SortByWeekly = new SortByValue("Custom sorting", new List<BoxValues>{BoxValues.Neutral, BoxValues.Bottom, BoxValues.Top}, previousTrend: -1),
                 SortByDaily = new SortByValue("Custom sorting", new List<BoxValues>{BoxValues.LSBottom, BoxValues.Short}, new List<BoxValues>{BoxValues.Short,BoxValues.LSBottom})
             };
             conditionFour.ConditionTitle = TradeSignalConditions.DowntrendResistanceInsideWeeklyPullbackDailyBottom;
 
             var conditionFive = new SortingConditions
             {
-                SortByWeekly = new SortByValue("Custom sorting", new List<BoxValues>{BoxValues.Neutral, BoxValues.Bottom, BoxValues.Top}, maxValue: -1),
+                SortByWeekly = new SortByValue("Custom sorting", new List<BoxValues>{BoxValues.Neutral, BoxValues.Bottom, BoxValues.Top}, previousTrend: -1),
                 SortByDaily = new SortByValue("Custom sorting", new List<BoxValues>{BoxValues.Top, BoxValues.Neutral}, -1, new List<BoxValues>{BoxValues.Neutral, BoxValues.Bottom})
             };
             conditionFive.ConditionTitle = TradeSignalConditions.DowntrendResistanceInsideWeeklyPullbackDailyTop;

@@ -286,9 +286,8 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             this.mainWindow.PageScanner.Visibility = Visibility.Hidden;
             this.mainWindow.PageMatrix.Visibility = Visibility.Hidden;
 
+            this.SetHomePageVisuals();
             this.pageHome.Visibility = Visibility.Visible;
-            // Home is recorded last, so the next Show call still sees Home and switches the window
-            // to its scanner layout.
             activeNavItem = Navigation.Home;
         }
 
@@ -342,8 +341,6 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         internal void ShowDynamicListScannerPage(string scannerTitle, string customListInfo, MarketSide side)
         {
             activeNavItem = Navigation.DynamicList;
-            // The active item is set before the shared show step, so SetScannerPageVisuals sees
-            // DynamicList, not Home.
             this.ShowLimitedScannerPage();
             this.SetDynamicListHeader(scannerTitle, customListInfo, side);
         }
@@ -351,8 +348,6 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         internal void ShowCustomListScannerPage(string scannerTitle, bool isCustom)
         {
             activeNavItem = Navigation.CustomList;
-            // The active item is set before the shared show step, so SetScannerPageVisuals sees
-            // CustomList, not Home.
             this.ShowLimitedScannerPage();
             this.SetCustomListHeader(scannerTitle, isCustom);
         }
@@ -381,6 +376,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             this.pageHome.Visibility = Visibility.Hidden;
 
             this.SetScannerPageVisuals();
+            this.activeNavItem = Navigation.CustomList;
             this.SetHeatmapHeader();
             this.mainWindow.PageScanner.Visibility = Visibility.Visible;
         }
@@ -408,9 +404,9 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
 
         private void SetScannerPageVisuals()
         {
-            // Acts only while activeNavItem is still Home. Callers must therefore run it before
-            // recording the new page, or the window keeps its home-page frame.
-            if (activeNavItem == Navigation.Home)
+            // Acts only while the window still has the home page's borderless frame, whatever page
+            // the caller has already recorded.
+            if (this.mainWindow.WindowStyle == WindowStyle.None)
             {
                 this.mainWindow.WindowState = WindowState.Maximized;
                 this.mainWindow.WindowStyle = WindowStyle.SingleBorderWindow;

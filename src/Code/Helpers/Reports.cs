@@ -220,7 +220,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                 sc.ContentControls.Add(Microsoft.Office.Interop.Word.WdContentControlType.wdContentControlText).Title = "page_index_up";
 
                 // Before the copy, the template ends in a "page_index_up" marker; it is copied and
-                // then pasted once per entry, so every pasted copy starts with the marker that
+                // then pasted once per entry, so every pasted copy ends with the marker that
                 // advances the entry index.
                 doc.ActiveWindow.Selection.WholeStory();
                 doc.ActiveWindow.Selection.Copy();
@@ -420,10 +420,9 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                         }
                         if (title == "chartLandscape")
                         {
-                            // path plus "temp.jpg" without a separator puts the file next to the
-                            // chosen folder, not inside it; each picture is written, inserted,
+                            // Each picture is written to temp.jpg in the chosen folder, inserted,
                             // then deleted before the next.
-                            string chartPath = path + "temp.jpg";
+                            string chartPath = Path.Combine(path, "temp.jpg");
                             // SingleOrDefault returns null when no holder matches, and throws if
                             // two entries share a symbol; both end in the catch below and leave
                             // that picture out.
@@ -446,7 +445,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                         }
                         if (title == "chartD")
                         {
-                            string chartPath = path + "temp.jpg";
+                            string chartPath = Path.Combine(path, "temp.jpg");
                             var chart = charts.SingleOrDefault(x => x.Symbol == data[index].Symbol);
                             chart.ViewboxD.UpdateLayout();
                             chart.PriceChartD.SCXPriceChart.StockChartX.SaveAsImage(chartPath);
@@ -456,7 +455,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                         }
                         if (title == "chartW")
                         {
-                            string chartPath = path + "temp.jpg";
+                            string chartPath = Path.Combine(path, "temp.jpg");
                             var chart = charts.SingleOrDefault(x => x.Symbol == data[index].Symbol);
                             chart.ViewboxW.UpdateLayout();
                             chart.PriceChartW.SCXPriceChart.StockChartX.SaveAsImage(chartPath);
@@ -466,7 +465,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                         }
                         if (title == "chart")
                         {
-                            string chartPath = path + "temp.jpg";
+                            string chartPath = Path.Combine(path, "temp.jpg");
                             var chart = charts.SingleOrDefault(x => x.Symbol == data[index].Symbol);
                             // Long and Short fall through with no image saved; AddPicture then
                             // finds no file and the catch logs it.
@@ -506,8 +505,10 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
 
                 }
 
-                // The document is closed but the Word application object is not quit here.
+                // The document was opened from myPath, the report's own name, so it is saved there.
+                doc.Save();
                 doc.Close();
+                word.Quit();
                 window.Close();
             }
         }
@@ -529,14 +530,11 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                 {
                     try
                     {
-                        // This reads from storyRange on every pass, not from nextStoryRange, so
-                        // each pass of the do-loop lists the first range's controls again; a story
-                        // with several linked ranges adds the same controls more than once.
-                        foreach (Microsoft.Office.Interop.Word.ContentControl control in storyRange.ContentControls)
+                        foreach (Microsoft.Office.Interop.Word.ContentControl control in nextStoryRange.ContentControls)
                         {
                             list.Add(control);
                         }
-                        foreach (Microsoft.Office.Interop.Word.Shape shape in storyRange.ShapeRange)
+                        foreach (Microsoft.Office.Interop.Word.Shape shape in nextStoryRange.ShapeRange)
                         {
                             foreach (Microsoft.Office.Interop.Word.ContentControl control in shape.TextFrame.TextRange.ContentControls)
                             {

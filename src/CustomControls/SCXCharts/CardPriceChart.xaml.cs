@@ -6,7 +6,6 @@ using System.Windows.Shapes;
 using M4.Common.Classes;
 using M4.StockChartX;
 using M4.StockChartX.LineStudies;
-using DRANOVAN.Scanner.Elements.CustomControls.ChartWindow;
 using DRANOVAN.Scanner.Elements.Code.Data;
 using DRANOVAN.Scanner.Elements.Code.Data.Charts;
 using DRANOVAN.Scanner.Elements.Code.Data.Enums;
@@ -192,7 +191,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls.SCXCharts
 
         private void BtnText_OnClick(object sender, RoutedEventArgs e)
         {
-            SCXPriceChart.InitializePaintingObject(LineStudy.StudyTypeEnum.StaticText, "TODO: implement me");
+            SCXPriceChart.InitializePaintingObject(LineStudy.StudyTypeEnum.StaticText, new object[] { "TODO: implement me" });
         }
 
         /// <summary>

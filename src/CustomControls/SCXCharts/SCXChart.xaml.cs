@@ -38,6 +38,8 @@ public partial class SCXChart : UserControl
         StockChartX.ChartType = ChartTypeEnum.CandleStick;
 
         StockChartX.ChartLoaded += StockChartXOnChartLoaded;
+        StockChartX.ChartZoom += StockChartX_ChartZoom;
+        StockChartX.ChartScroll += StockChartX_ChartScroll;
     }
 
     private void StockChartXOnChartLoaded(object sender, EventArgs eventArgs)
@@ -192,11 +194,6 @@ public partial class SCXChart : UserControl
             StockChartX.ChartScrollerProperties.ThumbStroke = new SolidColorBrush(settings.ScrollerAreaActiveBackground);
             StockChartX.ChartScrollerProperties.TrendBackground = new SolidColorBrush(settings.ScrollerAreaBackground);
             StockChartX.ChartScrollerProperties.TrendStroke = new SolidColorBrush(settings.ScrollerAreaBackground);
-
-            // These handlers are attached on every call; calling this method again would add them
-            // again, and each zoom or scroll event would then run them more than once.
-            StockChartX.ChartZoom += StockChartX_ChartZoom;
-            StockChartX.ChartScroll += StockChartX_ChartScroll;
 
             var priceSeries = StockChartX.SeriesCollection
                 .FirstOrDefault(series => series.OHLCType == SeriesTypeOHLC.Close);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using DRANOVAN.Scanner.Elements.Code.Data.Enums;
 using DRANOVAN.Scanner.Elements.Code.Data.Main;
-using DRANOVAN.Scanner.Elements.Code.Data.Securities;
 using DRANOVAN.Scanner.Elements.Code.Helpers;
 
 namespace DRANOVAN.Scanner.Elements.Code.Data.Filtering
@@ -84,14 +83,14 @@ namespace DRANOVAN.Scanner.Elements.Code.Data.Filtering
             InitializeValues();
             TimeframeFilters.Clear();
             CategoryFilters.Clear();
-            // LowerRR is raised to 1 here against 0 in InitializeValues; both QScore bounds stay
-            // 0.
+            // LowerRR is raised to 1 here against 0 in InitializeValues; the QScore bounds are the
+            // ends of the quality score slider, which leave it open.
             LowerRR = 1.0;
             HigherRR = 10.0;
-            LowerQScore = 0.0;
+            LowerQScore = -100.0;
             // A null settings list throws here; settings made with ApplicationSettings(true) fill
             // both category lists.
-            HigherQScore = 0.0;
+            HigherQScore = 100.0;
             foreach (var timeframe in appSettings.TimeframeFilters)
             {
                 TimeframeFilters.Add(timeframe);
@@ -169,7 +168,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Data.Filtering
         }
 
 	    /// <summary>
-	    /// Shared defaults: Nav ranges are -100..100, price 0..10000, RR 0..10 and QScore 0..0.
+	    /// Shared defaults: Nav ranges are -100..100, price 0..10000, RR 0..10 and QScore -100..100.
 	    /// </summary>
 	    private void InitializeValues()
 	    {
@@ -190,8 +189,8 @@ namespace DRANOVAN.Scanner.Elements.Code.Data.Filtering
 		    HigherRR = 10;
 		    LowerRR = 0;
 
-		    HigherQScore = 0;
-		    LowerQScore = 0;
+		    HigherQScore = 100;
+		    LowerQScore = -100;
 
 			MinNav60 = -100;
 			MaxNav60 = 100;

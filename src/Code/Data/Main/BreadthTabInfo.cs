@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Media;
-using DRANOVAN.Scanner.Elements.Code.Helpers.Constants;
 using DRANOVAN.Scanner.Elements.Code.Data.Breadth;
 
 namespace DRANOVAN.Scanner.Elements.Code.Data.Main

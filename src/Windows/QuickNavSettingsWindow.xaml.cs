@@ -115,6 +115,10 @@ namespace DRANOVAN.Scanner.Elements.Windows {
             this.CbxLists.ItemsSource = comboBoxList;
             this.CbxLists.DisplayMemberPath = "FilterTitle";
             this.CbxLists.SelectedValuePath = "FilterTitle";
+            this.LvDynamicLists.ItemsSource = this.dynamicLists;
+            this.LvDynamicLists.DisplayMemberPath = "TitleShort";
+            this.CbxDynamicLists.ItemsSource = this.mainWindow.DataProvider.DynamicLists;
+            this.CbxDynamicLists.DisplayMemberPath = "TitleShort";
             // The editable text box and popup come from the control template and can only be found
             // once the combo box has loaded.
             this.CbxLists.Loaded += this.CbxListsOnLoaded;
@@ -209,6 +213,7 @@ namespace DRANOVAN.Scanner.Elements.Windows {
             // ItemsSource is a List.
             System.Windows.Data.ListCollectionView collectionView = ((System.Windows.Data.ListCollectionView)(System.Windows.Data.CollectionViewSource.GetDefaultView(this.LvCustomLists.ItemsSource)));
             collectionView.Refresh();
+            System.Windows.Data.CollectionViewSource.GetDefaultView(this.LvDynamicLists.ItemsSource).Refresh();
         }
         
         private void CbxLists_OnSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e) {
@@ -231,6 +236,18 @@ namespace DRANOVAN.Scanner.Elements.Windows {
         }
         
         private void CbxDynamicLists_OnSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e) {
+            if ((this.CbxDynamicLists.SelectedIndex != -1)) {
+                DRANOVAN.Scanner.Elements.Code.Data.Main.DynamicList newDynamic = (this.CbxDynamicLists.SelectedItem as DRANOVAN.Scanner.Elements.Code.Data.Main.DynamicList);
+                // As with custom lists, a list already present is skipped, which keeps TitleShort
+                // unique for the remove lookup.
+                if (((newDynamic != null) 
+                            && this.dynamicLists.All(x => (x.TitleShort != newDynamic.TitleShort)))) {
+                    this.dynamicLists.Add(newDynamic);
+                }
+                this.Instruments.Visibility = System.Windows.Visibility.Collapsed;
+                this.CbxDynamicLists.SelectedIndex = -1;
+            }
+            this.UpdateListView();
         }
         
         /// <summary>
@@ -251,6 +268,7 @@ namespace DRANOVAN.Scanner.Elements.Windows {
         }
         
         private void CbxDynamicLists_OnKeyDown(object sender, System.Windows.Input.KeyEventArgs e) {
+            this.CbxDynamicLists.IsDropDownOpen = true;
         }
         
         private void BtnSave_OnClick(object sender, System.Windows.RoutedEventArgs e) {

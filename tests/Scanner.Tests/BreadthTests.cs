@@ -1,0 +1,49 @@
+using DRANOVAN.Scanner.Elements.Code.Data.Breadth;
+using DRANOVAN.Scanner.Elements.Code.Data.Enums;
+using Xunit;
+
+namespace Scanner.Tests
+{
+    public class BreadthTests
+    {
+        private static ExchangeCurrentBreadthPeriodInfo Period(int above, double abovePercent, int below, double belowPercent)
+        {
+            return new ExchangeCurrentBreadthPeriodInfo(above, abovePercent, 0, 100 - abovePercent - belowPercent,
+                below, belowPercent, 0, 0, 0, 0);
+        }
+
+        [Theory]
+        [InlineData(6, 60, 2, 20, 40)]
+        [InlineData(2, 20, 6, 60, -40)]
+        [InlineData(5, 30, 5, 45, -15)]
+        public void GaugeValueIsNetPercentAndFollowsThePercentagesNotTheCounts(int above, double abovePercent, int below, double belowPercent, double expected)
+        {
+            Assert.Equal(expected, Period(above, abovePercent, below, belowPercent).GaugeValue, 6);
+        }
+
+        [Theory]
+        [InlineData("XLK", "XLK - Technology")]
+        [InlineData("XLV", "XLV - Health Care")]
+        [InlineData("SPX", "SPX")]
+        [InlineData(null, null)]
+        public void TileTitleNamesOnlyTheKnownSectors(string title, string expected)
+        {
+            var period = Period(1, 10, 1, 10);
+            var data = new ExchangeCurrentBreadthData(title, 0, period, period, period, period, null,
+                new List<TabType> { TabType.ETF }, 10, 9, title);
+
+            Assert.Equal(expected, data.UserFriendlyTitle);
+        }
+
+        [Fact]
+        public void HistoryEntryStoresSharesAsPercentAndKeepsPrice()
+        {
+            var entry = new HistoricalBreadthEntry(1, new DateTime(2024, 1, 5), 0.42, 0.33, 0.25, 12.5);
+
+            Assert.Equal(42, entry.Above, 6);
+            Assert.Equal(33, entry.Between, 6);
+            Assert.Equal(25, entry.Below, 6);
+            Assert.Equal(12.5, entry.Price);
+        }
+    }
+}
