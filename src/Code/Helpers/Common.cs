@@ -527,7 +527,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         /// if it is not a T, in which case null is returned without searching further.
         /// </summary>
         internal static T FindVisualChildByName<T>(this DependencyObject parent, string name)
-            where T : DependencyObject
+            where T : class
         {
             for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
             {

@@ -114,10 +114,28 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             internal static string OpenWindowsFile = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "DRANOVAN Market Profile" + (@"\Scanner India\Settings\StoredWindowsState.stng"));
 
             internal static string AboutDocUrl = "http://www.vendor.example/programs/HelpDoc.pdf";
-            internal static string AuthenticationUrl = "http://api.vendor.example/v2.1/auth.php?username={0}&password={1}&source=tasindia&return=str";
-            internal static string ForgotPasswordUrl = "http://www.vendor.example/is.php?task=forgot-password&email={0}";
-            internal static string DataServiceUrl = "http://api.vendor.example/v2.1/esignal.php?t={0}&user_id={1}&token={2}&source=tasindia";
+            internal static string AuthenticationUrl = AtService("http://api.vendor.example/v2.1/auth.php?username={0}&password={1}&source=tasindia&return=str");
+            internal static string ForgotPasswordUrl = AtService("http://www.vendor.example/is.php?task=forgot-password&email={0}");
+            internal static string DataServiceUrl = AtService("http://api.vendor.example/v2.1/esignal.php?t={0}&user_id={1}&token={2}&source=tasindia");
             internal static string InstallerUrl = "http://downloads.vendor.example/FenveTecIndia.exe";
+
+            /// <summary>
+            /// The environment variable SCANNER_SERVICE_URL (an http or https address such as
+            /// http://127.0.0.1:5080) replaces the scheme and host of a service address and keeps its
+            /// path and query. Unset or not such an address, the address stays as written.
+            /// </summary>
+            internal static string AtService(string url)
+            {
+                Uri service;
+                string setting = Environment.GetEnvironmentVariable("SCANNER_SERVICE_URL");
+                if (!Uri.TryCreate(setting, UriKind.Absolute, out service) ||
+                    (service.Scheme != Uri.UriSchemeHttp && service.Scheme != Uri.UriSchemeHttps))
+                {
+                    return url;
+                }
+                int path = url.IndexOf('/', url.IndexOf("://", StringComparison.Ordinal) + 3);
+                return setting.TrimEnd('/') + url.Substring(path);
+            }
         }
 
         internal static class Logger

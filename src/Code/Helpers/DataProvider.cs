@@ -41,12 +41,12 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
 
         public DataProvider()
         {
-            connector = new RESTConnector(null);
+            connector = new RESTConnector();
         }
 
         /// <summary>
-        /// Order matters: settings load first so SavedSignalsList can be handed to the window, then
-        /// data is fetched, and only then are the dynamic lists generated.
+        /// Order matters: settings load first (with the dynamic lists they are matched against), so
+        /// SavedSignalsList can be handed to the window before data is fetched.
         /// </summary>
         public DataProvider(ScannerWindow mainWindow)
         {
@@ -57,8 +57,6 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             mainWindow.SavedSignalsList = SavedSignalsList;
 
             UpdateData();
-
-            DynamicLists = DynamicList.GenerateDynamicLists();
         }
 
         internal void UpdateData()
@@ -90,12 +88,12 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             }
 
             var tmpList = connector.DataList.OrderBy(o => o.Symbol).ToList();
-            if (tmpList != null && tmpList.Count() > 0)
+            if (tmpList.Count > 0)
             {
                 // Assigning DataList runs PerformAdditionalManipulations, so MarketBreath must
                 // already hold this refresh's breadth before this line, or the levels are copied
                 // onto stale entries and categories are typed from old data.
-                DataList = connector.DataList.OrderBy(o => o.Symbol).ToList();
+                DataList = tmpList;
             }
 
             var tmpMessages = connector.Messages;
@@ -135,19 +133,20 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                 }
             }
 
+            // The dynamic lists need no data, so they are generated here, before the saved quick-nav
+            // selection is matched against them.
+            DynamicLists = DynamicList.GenerateDynamicLists();
+
             List<DynamicList> tmpDynamicLists = new List<DynamicList>();
-            // Only saved quick-nav lists whose TitleShort matches a list in DynamicLists are kept;
-            // if DynamicLists is null, the saved selection ends up empty. The filtered result is
-            // written back to disk.
+            // Only saved quick-nav lists whose TitleShort matches a list in DynamicLists are kept, as
+            // the current list rather than the stored copy. The filtered result is written back to
+            // disk.
             foreach (DynamicList list in QuickNavList.DynamicLists)
             {
-                if (DynamicLists != null)
+                DynamicList tmpList = DynamicLists.SingleOrDefault(x => x.TitleShort == list.TitleShort);
+                if (tmpList != null)
                 {
-                    DynamicList tmpList = DynamicLists.SingleOrDefault(x => x.TitleShort == list.TitleShort);
-                    if (tmpList != null)
-                    {
-                        tmpDynamicLists.Add(tmpList);
-                    }
+                    tmpDynamicLists.Add(tmpList);
                 }
             }
             QuickNavList.DynamicLists = tmpDynamicLists;
@@ -260,19 +259,19 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
 
         /// <summary>
         /// Maps a category title to a group name using the breadth entry of the same title.
-        /// Anything without a single tab type, or with no matching entry, falls under "Other".
+        /// Anything without exactly one tab type, or with no matching entry, falls under "Other".
         /// </summary>
         private string GetExchangeType(string exchangeTitle)
         {
             if (MarketBreath != null)
             {
                 ExchangeCurrentBreadthData tmpEntry = MarketBreath.SingleOrDefault(x => x.Title == exchangeTitle);
-                if (tmpEntry != null && tmpEntry.TabTypes.Count <= 1)
+                if (tmpEntry != null && tmpEntry.TabTypes != null && tmpEntry.TabTypes.Count == 1)
                 {
                     TabType type = tmpEntry.TabTypes[0];
                     switch (type)
                     {
-                        case TabType.Stocks:
+                        case TabType.ETF:
                             {
                                 return "ETFs";
                             }
