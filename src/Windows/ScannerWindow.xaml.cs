@@ -432,6 +432,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
         {
             PageScanner.Update();
             PageMatrix.Update();
+            PageHeaGrid.Update();
             HelpWindow?.SetLastUpdateTime(PageScanner.ScannerGrid.LastDataUpdate);
             DelayedUpdate();
             CheckNotifications();

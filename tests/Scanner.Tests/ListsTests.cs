@@ -16,22 +16,28 @@ namespace Scanner.Tests
             return list;
         }
 
-        [Theory]
-        [InlineData(0, "BREAK-OUTS", MarketSide.Bullish, new[] { TradeSignalConditions.BreakoutWeekly, TradeSignalConditions.BreakoutDaily })]
-        [InlineData(1, "UP TREND SUPPORT", MarketSide.Bullish, new[] { TradeSignalConditions.UptrendSupportPullbackDailyTop, TradeSignalConditions.UptrendSupportPullbackDailyBottom, TradeSignalConditions.UptrendSupportPullbackWeeklyTop, TradeSignalConditions.UptrendSupportInsideWeeklyPullbackDailyTop, TradeSignalConditions.UptrendSupportInsideWeeklyPullbackDailyBottom, TradeSignalConditions.UptrendSupportPullbackWeeklyBottom })]
-        [InlineData(2, "DOWN TREND REVERSALS", MarketSide.Bullish, new[] { TradeSignalConditions.DowntrendReversalWeeklyBelowDailyBreakout, TradeSignalConditions.DowntrendReversalWeeklyInsideDailyBreakout })]
-        [InlineData(3, "BREAK-DOWNS", MarketSide.Bearish, new[] { TradeSignalConditions.BreakdownWeekly, TradeSignalConditions.BreakdownDaily })]
-        [InlineData(4, "DOWN TREND RESISTANCE", MarketSide.Bearish, new[] { TradeSignalConditions.DowntrendResistancePullbackDailyTop, TradeSignalConditions.DowntrendResistancePullbackDailyBottom, TradeSignalConditions.DowntrendResistancePullbackWeeklyBottom, TradeSignalConditions.DowntrendResistanceInsideWeeklyPullbackDailyTop, TradeSignalConditions.DowntrendResistanceInsideWeeklyPullbackDailyBottom, TradeSignalConditions.DowntrendResistancePullbackWeeklyTop })]
-        [InlineData(5, "UP TREND REVERSALS", MarketSide.Bearish, new[] { TradeSignalConditions.UptrendReversalWeeklyAboveDailyBreakdown, TradeSignalConditions.UptrendReversalWeeklyInsideDailyBreakdown })]
-        public void GenerateDynamicLists_GivesSixListsInOrderWithTheirSideAndConditions(int index, string title, MarketSide side, TradeSignalConditions[] conditions)
+        [Fact]
+        public void GenerateDynamicLists_GivesSixListsInOrderWithTheirSideAndConditions()
         {
+            var expected = new (string Title, MarketSide Side, TradeSignalConditions[] Conditions)[]
+            {
+                ("BREAK-OUTS", MarketSide.Bullish, new[] { TradeSignalConditions.BreakoutWeekly, TradeSignalConditions.BreakoutDaily }),
+                ("UP TREND SUPPORT", MarketSide.Bullish, new[] { TradeSignalConditions.UptrendSupportPullbackDailyTop, TradeSignalConditions.UptrendSupportPullbackDailyBottom, TradeSignalConditions.UptrendSupportPullbackWeeklyTop, TradeSignalConditions.UptrendSupportInsideWeeklyPullbackDailyTop, TradeSignalConditions.UptrendSupportInsideWeeklyPullbackDailyBottom, TradeSignalConditions.UptrendSupportPullbackWeeklyBottom }),
+                ("DOWN TREND REVERSALS", MarketSide.Bullish, new[] { TradeSignalConditions.DowntrendReversalWeeklyBelowDailyBreakout, TradeSignalConditions.DowntrendReversalWeeklyInsideDailyBreakout }),
+                ("BREAK-DOWNS", MarketSide.Bearish, new[] { TradeSignalConditions.BreakdownWeekly, TradeSignalConditions.BreakdownDaily }),
+                ("DOWN TREND RESISTANCE", MarketSide.Bearish, new[] { TradeSignalConditions.DowntrendResistancePullbackDailyTop, TradeSignalConditions.DowntrendResistancePullbackDailyBottom, TradeSignalConditions.DowntrendResistancePullbackWeeklyBottom, TradeSignalConditions.DowntrendResistanceInsideWeeklyPullbackDailyTop, TradeSignalConditions.DowntrendResistanceInsideWeeklyPullbackDailyBottom, TradeSignalConditions.DowntrendResistancePullbackWeeklyTop }),
+                ("UP TREND REVERSALS", MarketSide.Bearish, new[] { TradeSignalConditions.UptrendReversalWeeklyAboveDailyBreakdown, TradeSignalConditions.UptrendReversalWeeklyInsideDailyBreakdown }),
+            };
+
             var lists = DynamicList.GenerateDynamicLists();
 
-            Assert.Equal(6, lists.Count);
-            Assert.Equal(title, lists[index].TitleShort);
-            Assert.Equal(side, lists[index].MarketSide);
-            Assert.True(lists[index].Conditions.SortingConditions.IsCustom);
-            Assert.Equal(conditions, lists[index].Conditions.SortingConditions.CustomConditions.Select(x => x.ConditionTitle));
+            Assert.Equal(expected.Select(x => x.Title), lists.Select(x => x.TitleShort));
+            Assert.Equal(expected.Select(x => x.Side), lists.Select(x => x.MarketSide));
+            for (int i = 0; i < expected.Length; i++)
+            {
+                Assert.True(lists[i].Conditions.SortingConditions.IsCustom);
+                Assert.Equal(expected[i].Conditions, lists[i].Conditions.SortingConditions.CustomConditions.Select(x => x.ConditionTitle));
+            }
         }
 
         [Fact]

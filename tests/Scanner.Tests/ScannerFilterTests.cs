@@ -51,18 +51,18 @@ namespace Scanner.Tests
         }
 
         [Theory]
-        [InlineData(BoxValues.Top, true)]
-        [InlineData(BoxValues.LSTop, true)]
-        [InlineData(BoxValues.Neutral, false)]
-        [InlineData(BoxValues.Long, false)]
-        public void TimeframeSortKeepsListedBoxesAndLeavesOtherTimeframesOpen(BoxValues daily, bool expected)
+        [InlineData("Top", true)]
+        [InlineData("LSTop", true)]
+        [InlineData("Neutral", false)]
+        [InlineData("Long", false)]
+        public void TimeframeSortKeepsListedBoxesAndLeavesOtherTimeframesOpen(string daily, bool expected)
         {
             var conditions = new SortingConditions
             {
                 SortByDaily = new SortByValue(Constants.SortByTitles.Top, new List<BoxValues> { BoxValues.Top, BoxValues.LSTop })
             };
 
-            Assert.Equal(expected, Entry(BoxValues.Short, daily).FilterSortingOld(conditions));
+            Assert.Equal(expected, Entry(BoxValues.Short, Enum.Parse<BoxValues>(daily)).FilterSortingOld(conditions));
         }
 
         [Fact]

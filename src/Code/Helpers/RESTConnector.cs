@@ -40,6 +40,11 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         private const int DefaultActiveBeta = 5;
 
         private readonly ScannerWindow mainWindow;
+        /// <summary>
+        /// Only code that runs with a window touches it, so reading without one never loads the
+        /// window's type.
+        /// </summary>
+        private readonly bool hasWindow;
         private readonly HttpClient client;
 
         internal List<DataEntry> DataList { get; private set; } = new List<DataEntry>();
@@ -66,6 +71,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         public RESTConnector(ScannerWindow mainWindow)
         {
             this.mainWindow = mainWindow;
+            hasWindow = mainWindow != null;
             client = CreateClient(mainWindow != null ? mainWindow.cookieContainer : new CookieContainer());
         }
 
@@ -89,7 +95,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             BetasList = Fresher(betas, BetasList);
 
             List<Betas> currentBetas = BetasList;
-            List<DataEntry> savedSignals = SavedSignals();
+            List<DataEntry> savedSignals = hasWindow ? SavedSignals() : new List<DataEntry>();
             List<DataEntry> entries = Read(FeedInstruments, string.Empty, text => ParseInstruments(text, currentBetas, savedSignals), out stop);
             if (stop)
             {
@@ -142,7 +148,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         /// </summary>
         private List<DataEntry> SavedSignals()
         {
-            if (mainWindow == null || mainWindow.SavedSignalsList == null)
+            if (mainWindow.SavedSignalsList == null)
             {
                 return new List<DataEntry>();
             }
@@ -163,7 +169,10 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                 {
                     stop = true;
                     log.Warn("The data service no longer accepts the session token (feed " + feed + ")");
-                    ShowLoggedOutMessage();
+                    if (hasWindow)
+                    {
+                        ShowLoggedOutMessage();
+                    }
                     return null;
                 }
                 return parse(answer);
@@ -200,10 +209,6 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         /// </summary>
         private void ShowLoggedOutMessage()
         {
-            if (mainWindow == null)
-            {
-                return;
-            }
             mainWindow.Dispatcher.BeginInvoke(new Action(() =>
             {
                 if (mainWindow.IsLoaded)
