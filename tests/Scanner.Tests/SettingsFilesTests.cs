@@ -46,7 +46,7 @@ namespace Scanner.Tests
             var loaded = Common.LoadAppSettings();
 
             Assert.Equal(0, loaded.SelectedChartTypeIndex);
-            Assert.Equal(new List<string> { "SP 500" }, loaded.CategoryFilters);
+            Assert.Equal(Constants.Application.DefaultFilterCategories, loaded.CategoryFilters);
             Assert.Equal(new List<string> { "Nifty 50" }, loaded.MatrixCategoryFilters);
             Assert.Equal(4, loaded.TimeframeFilters.Count);
         }

@@ -444,10 +444,10 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                         // loading, so the category and timeframe filters are never empty after a
                         // successful read.
                         if (res.CategoryFilters.Count == 0)
-                            res.CategoryFilters.Add("SP 500");
+                            res.CategoryFilters.AddRange(Constants.Application.DefaultFilterCategories);
                         
                         if (res.MatrixCategoryFilters.Count == 0)
-                            res.MatrixCategoryFilters.Add("SP 500");
+                            res.MatrixCategoryFilters.AddRange(Constants.Application.DefaultFilterCategories);
 
                         if (res.TimeframeFilters.Count == 0)
                         {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using DRANOVAN.Scanner.Elements.Code.Data.Enums;
 using DRANOVAN.Scanner.Elements.Code.Data.Filtering;
+using DRANOVAN.Scanner.Elements.Code.Helpers;
 
 namespace DRANOVAN.Scanner.Elements.Code.Data.Main
 {
@@ -24,8 +25,8 @@ namespace DRANOVAN.Scanner.Elements.Code.Data.Main
                 // this picks.
                 SelectedChartTypeIndex = 1;
                 TimeframeFilters = new List<Timeframes>() { Timeframes.Weekly, Timeframes.Daily, Timeframes.Minutes240, Timeframes.Minutes60 };
-                CategoryFilters = new List<string>() { "SP 500" };
-                MatrixCategoryFilters = new List<string>() { "SP 500" };
+                CategoryFilters = new List<string>(Constants.Application.DefaultFilterCategories);
+                MatrixCategoryFilters = new List<string>(Constants.Application.DefaultFilterCategories);
             }
         }
 
