@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using DRANOVAN.Scanner.Elements.Code.Data.Enums;
@@ -41,6 +42,30 @@ namespace Scanner.Tests
             Assert.Equal(0.4, entry.RiskRewardRatio);
             // Quality score is the ratio times the short RPC.
             Assert.Equal(0.6, entry.Betas.QualityScore);
+        }
+
+        [Fact]
+        public void CsvReportWritesAHeaderAndOneRowPerSignal()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            var path = Path.Combine(TestSetup.Home, "report.csv");
+            var entry = WeeklyBreakout();
+            entry.Symbol = "A;B";
+            try
+            {
+                Reports.ListToCSV(new[] { entry }.Select(x => new ReportCSVEntry(x)), path);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            Assert.Equal(new[]
+            {
+                "Symbol;Pattern;Side;Timeframe;TVP;TEP;TIP;TRAP;QScore;RPC;Beta50",
+                "A.B;BreakOut;WLong;Weekly;100;106;99;0.4;0.6;1.5;-1"
+            }, File.ReadAllLines(path));
         }
 
         [Fact]
