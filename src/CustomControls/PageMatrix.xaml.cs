@@ -55,7 +55,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 					// The landscape chart is rebound to the current record with the same symbol.
 					// If that symbol is gone, Data becomes null. If the symbol appears more than
 					// once, SingleOrDefault throws.
-					chartLandscape.Data = this.mainWindow.DataProvider.DataList.SingleOrDefault(x => x.Symbol == chartLandscape.Data.Symbol);
+					chartLandscape.Data = this.mainWindow.DataProvider.DataList.SingleOrDefault(x => x.Symbol == chartLandscape.Data?.Symbol);
 					chartLandscape.UpdateChart();
 				}
 

@@ -50,7 +50,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 					var chartLandscape = window as ChartLandscapeWindow;
 					// Data is rebound by symbol. A symbol missing from DataList leaves Data null,
 					// and a duplicated symbol makes SingleOrDefault throw.
-					chartLandscape.Data = this.mainWindow.DataProvider.DataList.SingleOrDefault(x => x.Symbol == chartLandscape.Data.Symbol);
+					chartLandscape.Data = this.mainWindow.DataProvider.DataList.SingleOrDefault(x => x.Symbol == chartLandscape.Data?.Symbol);
 					chartLandscape.UpdateChart();
 				}
 

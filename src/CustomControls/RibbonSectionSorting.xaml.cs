@@ -143,6 +143,17 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 Sort60.SetSort(pageScanner.FilterConditions.SortingConditions.SortBy60);
             }
 
+            //Timeframes and categories show the conditions' lists
+            foreach (CheckBox checkbox in TimeframesPanel.Children)
+            {
+                checkbox.IsChecked = pageScanner.FilterConditions.TimeframeFilters.Contains(Common.ConvertStringToTimeframe(checkbox.Tag.ToString()));
+            }
+            foreach (Category category in categoriesList)
+            {
+                category.IsChecked = pageScanner.FilterConditions.CategoryFilters.Contains(category.Name);
+            }
+            CategoriesPanel.Items.Refresh();
+
             // The grid is filtered once, after all values are in place, instead of after each
             // control change.
             pageScanner.ScannerGrid.FilterGrid();

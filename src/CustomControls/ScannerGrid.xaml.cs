@@ -431,7 +431,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             if (activeCharts.Count > 0)
             {
                 // SingleOrDefault throws if two open landscape windows share this symbol.
-                var previousChart = activeCharts.SingleOrDefault(x => x.Data.Symbol == data.Symbol);
+                var previousChart = activeCharts.SingleOrDefault(x => x.Data?.Symbol == data.Symbol);
                 if (previousChart != null)
                 {
                     previousChart.Focus();

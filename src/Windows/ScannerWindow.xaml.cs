@@ -131,15 +131,15 @@ namespace DRANOVAN.Scanner.Elements.Windows
                                 if (typeof(ChartBreadthWindow) == chart.GetType())
                                 {
                                     var breadthChart = chart as ChartBreadthWindow;
-                                    var title = breadthChart.CurrentBreadthData.Title;
-                                    var index = breadthChart.CurrentBreadthData.Index;
+                                    var title = breadthChart.CurrentBreadthData?.Title;
+                                    var index = breadthChart.HistoricalBreadth.ExchangeIndex;
                                     var timeframe = breadthChart.Timeframe;
                                     openChart = new OpenChartBreadth(title, index, timeframe);
                                 }
                                 if (typeof(ChartLandscapeWindow) == chart.GetType())
                                 {
                                     var landscapeChart = chart as ChartLandscapeWindow;
-                                    openChart = new OpenChartLandscape(landscapeChart.Data.Symbol);
+                                    openChart = new OpenChartLandscape(landscapeChart.Data?.Symbol);
                                 }
                                 if (typeof(ChartPriceWindow) == chart.GetType())
                                 {
@@ -291,19 +291,17 @@ namespace DRANOVAN.Scanner.Elements.Windows
                             var breadth =
                                 DataProvider.MarketBreath.SingleOrDefault(
                                     x => x.Index == breadthChart.ExchangeIndex);
-                            // Without exchange metrics, the window is built from the bare exchange
+                            var exchangeMetric =
+                                DataProvider.ExchangeMetrics?.SingleOrDefault(
+                                    x => x.ExchangeIndex == breadthChart.ExchangeIndex);
+                            // Without an exchange metric, the window is built from the bare exchange
                             // index instead of a metric entry.
-                            if (DataProvider.ExchangeMetrics == null)
+                            if (exchangeMetric == null)
                                 breadthWindow = new ChartBreadthWindow(this,
                                     breadthChart.ExchangeIndex, breadth, breadthChart.Timeframe);
                             else
-                            {
-                                var exchangeMetric =
-                                    DataProvider.ExchangeMetrics.SingleOrDefault(
-                                        x => x.ExchangeIndex == breadthChart.ExchangeIndex);
                                 breadthWindow = new ChartBreadthWindow(this, exchangeMetric, breadth,
                                     breadthChart.Timeframe);
-                            }
                             breadthWindow.Owner = this;
                             breadthWindow.Show();
                             breadthWindow.Width = openChart.Width;

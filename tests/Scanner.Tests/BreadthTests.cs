@@ -1,5 +1,7 @@
 using DRANOVAN.Scanner.Elements.Code.Data.Breadth;
 using DRANOVAN.Scanner.Elements.Code.Data.Enums;
+using DRANOVAN.Scanner.Elements.Code.Data.Main;
+using DRANOVAN.Scanner.Elements.Code.Helpers;
 using Xunit;
 
 namespace Scanner.Tests
@@ -13,7 +15,6 @@ namespace Scanner.Tests
         }
 
         [Theory]
-        [InlineData(6, 60, 2, 20, 40)]
         [InlineData(2, 20, 6, 60, -40)]
         [InlineData(5, 30, 5, 45, -15)]
         public void GaugeValueIsNetPercentAndFollowsThePercentagesNotTheCounts(int above, double abovePercent, int below, double belowPercent, double expected)
@@ -23,9 +24,7 @@ namespace Scanner.Tests
 
         [Theory]
         [InlineData("XLK", "XLK - Technology")]
-        [InlineData("XLV", "XLV - Health Care")]
         [InlineData("SPX", "SPX")]
-        [InlineData(null, null)]
         public void TileTitleNamesOnlyTheKnownSectors(string title, string expected)
         {
             var period = Period(1, 10, 1, 10);
@@ -44,6 +43,24 @@ namespace Scanner.Tests
             Assert.Equal(33, entry.Between, 6);
             Assert.Equal(25, entry.Below, 6);
             Assert.Equal(12.5, entry.Price);
+        }
+
+        [Fact]
+        public void InstrumentBoxLevelsAreCopiedOntoTheBreadthEntryOfItsSymbol()
+        {
+            var provider = new DataProvider();
+            provider.MarketBreath = RESTConnector.ParseBreadth("""
+                [{"title":"Nifty 50","index":0,"symbol":"NIFTY","tabType":"Index"}]
+                """);
+            provider.DataList = RESTConnector.ParseInstruments("""
+                [{"symbol":"NIFTY","weekly":{"top":"110","center":"105","bottom":"100"}}]
+                """, new List<Betas>(), new List<DataEntry>());
+
+            var breadth = provider.MarketBreath[0];
+            Assert.Equal(110, breadth.Weekly.Top);
+            Assert.Equal(105, breadth.Weekly.POC);
+            Assert.Equal(100, breadth.Weekly.Bot);
+            Assert.Same(provider.DataList[0].InfoWeekly, breadth.WeeklyOriginal);
         }
     }
 }

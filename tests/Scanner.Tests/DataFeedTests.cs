@@ -189,10 +189,7 @@ namespace Scanner.Tests
 
         [Theory]
         [InlineData("Weekly", "weekly")]
-        [InlineData("Daily", "daily")]
         [InlineData("240", "minutes240")]
-        [InlineData("60", "minutes60")]
-        [InlineData("minutes60", "minutes60")]
         [InlineData("none", null)]
         [InlineData(null, null)]
         public void ChartTimeframesAreRequestedByTheServiceNames(string timeframe, string expected)

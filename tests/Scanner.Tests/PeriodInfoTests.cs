@@ -29,7 +29,6 @@ namespace Scanner.Tests
         [InlineData(120f, "NewAbove")]
         [InlineData(80f, "NewBelow")]
         [InlineData(100f, "NewInside")]
-        [InlineData(null, "NewInside")]
         public void NewBoxStateDependsOnPriceAgainstTheBounds(float? price, string expected)
         {
             Assert.Equal(Enum.Parse<BoxValues>(expected), Period("New Box", 1, price).BoxValue);

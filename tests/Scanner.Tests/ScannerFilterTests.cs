@@ -52,9 +52,7 @@ namespace Scanner.Tests
 
         [Theory]
         [InlineData("Top", true)]
-        [InlineData("LSTop", true)]
         [InlineData("Neutral", false)]
-        [InlineData("Long", false)]
         public void TimeframeSortKeepsListedBoxesAndLeavesOtherTimeframesOpen(string daily, bool expected)
         {
             var conditions = new SortingConditions

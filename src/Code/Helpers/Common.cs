@@ -31,13 +31,12 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         }
 
         /// <summary>
-        /// The storyboard is a shared application resource, so setting its target redirects it for
-        /// every later use; it must exist under this key or the cast and the calls that follow
-        /// fail.
+        /// The storyboard is an application resource, which WPF freezes, so a copy gets the target;
+        /// it must exist under this key or the cast and the calls that follow fail.
         /// </summary>
         private static void AnimatePanel(string animationName, Grid panelControl)
         {
-            var storyboard = (Storyboard)Application.Current.Resources[animationName];
+            var storyboard = ((Storyboard)Application.Current.Resources[animationName]).Clone();
             Storyboard.SetTarget(storyboard, panelControl);
             panelControl.BeginStoryboard(storyboard);
         }

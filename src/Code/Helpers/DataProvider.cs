@@ -266,7 +266,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             if (MarketBreath != null)
             {
                 ExchangeCurrentBreadthData tmpEntry = MarketBreath.SingleOrDefault(x => x.Title == exchangeTitle);
-                if (tmpEntry != null && tmpEntry.TabTypes != null && tmpEntry.TabTypes.Count == 1)
+                if (tmpEntry != null && tmpEntry.TabTypes.Count == 1)
                 {
                     TabType type = tmpEntry.TabTypes[0];
                     switch (type)
