@@ -152,13 +152,6 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
         internal void ClearSettingsValues()
         {
-            // The columns of this panel's own grid are hidden before the panel's own list is
-            // cleared.
-            foreach(CheckComboBoxItem item in IsMatrixPanel ? Common.GetMatrixColumnsList() : Common.GetScannerColumnsList())
-            {
-                var index = int.Parse(item.Tag);
-                HideShowColumn(false, index);
-            }
             foreach (CheckComboBoxItem item in CbxColumns.Items)
             {
                 item.IsChecked = false;

@@ -50,7 +50,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
 				string url = string.Format(Constants.Paths.AuthenticationUrl, Uri.EscapeDataString(userName), Uri.EscapeDataString(password));
 				string answer;
 				// The session cookies are the main window's, so the data requests share them.
-				using (HttpClient client = new HttpClient(new HttpClientHandler { CookieContainer = mainWindow.cookieContainer }) { Timeout = TimeSpan.FromSeconds(20) })
+				using (HttpClient client = RESTConnector.CreateClient(mainWindow.cookieContainer))
 				using (HttpResponseMessage response = await client.GetAsync(url))
 				{
 					answer = await response.Content.ReadAsStringAsync();

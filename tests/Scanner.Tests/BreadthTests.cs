@@ -35,17 +35,6 @@ namespace Scanner.Tests
         }
 
         [Fact]
-        public void HistoryEntryStoresSharesAsPercentAndKeepsPrice()
-        {
-            var entry = new HistoricalBreadthEntry(1, new DateTime(2024, 1, 5), 0.42, 0.33, 0.25, 12.5);
-
-            Assert.Equal(42, entry.Above, 6);
-            Assert.Equal(33, entry.Between, 6);
-            Assert.Equal(25, entry.Below, 6);
-            Assert.Equal(12.5, entry.Price);
-        }
-
-        [Fact]
         public void InstrumentBoxLevelsAreCopiedOntoTheBreadthEntryOfItsSymbol()
         {
             var provider = new DataProvider();

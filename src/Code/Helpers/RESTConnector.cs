@@ -66,16 +66,16 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
 
         /// <summary>
         /// With a window, requests share its session cookies and a refused token shows its
-        /// logged-out message. The window may be null.
+        /// logged-out message.
         /// </summary>
         public RESTConnector(ScannerWindow mainWindow)
         {
             this.mainWindow = mainWindow;
-            hasWindow = mainWindow != null;
-            client = CreateClient(mainWindow != null ? mainWindow.cookieContainer : new CookieContainer());
+            hasWindow = true;
+            client = CreateClient(mainWindow.cookieContainer);
         }
 
-        private static HttpClient CreateClient(CookieContainer cookies)
+        internal static HttpClient CreateClient(CookieContainer cookies)
         {
             return new HttpClient(new HttpClientHandler { CookieContainer = cookies }) { Timeout = TimeSpan.FromSeconds(20) };
         }
@@ -148,10 +148,6 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         /// </summary>
         private List<DataEntry> SavedSignals()
         {
-            if (mainWindow.SavedSignalsList == null)
-            {
-                return new List<DataEntry>();
-            }
             return new List<DataEntry>(mainWindow.SavedSignalsList);
         }
 

@@ -23,10 +23,6 @@ namespace DRANOVAN.Scanner.Elements.Code.Data.Charts
         /// </summary>
         public List<Bar> GetM4DataList()
         {
-            if (Data == null)
-            {
-                return new List<Bar>();
-            }
             return Data.Select(x => new Bar
             {
                 BarTime = x.Date,
