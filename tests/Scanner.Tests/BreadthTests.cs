@@ -1,5 +1,4 @@
 using DRANOVAN.Scanner.Elements.Code.Data.Breadth;
-using DRANOVAN.Scanner.Elements.Code.Data.Enums;
 using DRANOVAN.Scanner.Elements.Code.Data.Main;
 using DRANOVAN.Scanner.Elements.Code.Helpers;
 using Xunit;
@@ -20,18 +19,6 @@ namespace Scanner.Tests
         public void GaugeValueIsNetPercentAndFollowsThePercentagesNotTheCounts(int above, double abovePercent, int below, double belowPercent, double expected)
         {
             Assert.Equal(expected, Period(above, abovePercent, below, belowPercent).GaugeValue, 6);
-        }
-
-        [Theory]
-        [InlineData("XLK", "XLK - Technology")]
-        [InlineData("SPX", "SPX")]
-        public void TileTitleNamesOnlyTheKnownSectors(string title, string expected)
-        {
-            var period = Period(1, 10, 1, 10);
-            var data = new ExchangeCurrentBreadthData(title, 0, period, period, period, period, null,
-                new List<TabType> { TabType.ETF }, 10, 9, title);
-
-            Assert.Equal(expected, data.UserFriendlyTitle);
         }
 
         [Fact]

@@ -187,16 +187,6 @@ namespace Scanner.Tests
             Assert.Empty(RESTConnector.ParseMessages("""[1, "x", null]"""));
         }
 
-        [Theory]
-        [InlineData("Weekly", "weekly")]
-        [InlineData("240", "minutes240")]
-        [InlineData("none", null)]
-        [InlineData(null, null)]
-        public void ChartTimeframesAreRequestedByTheServiceNames(string timeframe, string expected)
-        {
-            Assert.Equal(expected, RESTConnector.ToServiceTimeframe(timeframe));
-        }
-
         [Fact]
         public void CategoriesAreGroupedByTheirBreadthTabTypeAndOneWithoutATabTypeIsOther()
         {

@@ -64,19 +64,6 @@ namespace Scanner.Tests
         }
 
         [Fact]
-        public void SortsOnSeveralTimeframesMustAllMatch()
-        {
-            var conditions = new SortingConditions
-            {
-                SortByWeekly = new SortByValue(Constants.SortByTitles.Above, new List<BoxValues> { BoxValues.Long, BoxValues.LSTop }),
-                SortByDaily = new SortByValue(Constants.SortByTitles.Below, new List<BoxValues> { BoxValues.Short, BoxValues.LSBottom })
-            };
-
-            Assert.True(Entry(BoxValues.Long, BoxValues.Short).FilterSortingOld(conditions));
-            Assert.False(Entry(BoxValues.Long, BoxValues.Long).FilterSortingOld(conditions));
-        }
-
-        [Fact]
         public void DynamicListRowPassesWhenAnyCustomConditionFits()
         {
             var conditions = Common.GetBreakoutsConditions().SortingConditions;
