@@ -33,6 +33,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 			this.MatrixGrid.Initialize(this.mainWindow);
 			this.Ribbon.Initialize(this.mainWindow, true);
 			this.SectionMessages.Initialize(this.mainWindow);
+			// The breadth section set the "still retrieving" tooltips; the history comes with the first read.
+			if(this.mainWindow.DataProvider.ExchangeMetrics != null) {
+				this.UpdateBreadthTooltips();
+			}
 		}
 
 		/// <summary>

@@ -29,6 +29,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 			this.ScannerGrid.Initialize(this.mainWindow);
 			this.Ribbon.Initialize(this.mainWindow, false);
 			this.SectionMessages.Initialize(this.mainWindow);
+			// The breadth section set the "still retrieving" tooltips; the history comes with the first read.
+			if(this.mainWindow.DataProvider.ExchangeMetrics != null) {
+				this.UpdateBreadthTooltips();
+			}
 		}
 
 		/// <summary>

@@ -205,15 +205,17 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
         {
             if (IsMatrixPanel)
             {
-                // Duplicates are dropped before each add, so one name appears at most twice until
-                // the next edit; Remove deletes only the first match.
+                // The binding also raises Checked when the drop-down first opens, so a category is
+                // added only when the list lacks it and each name appears once.
                 this.pageMatrix.FilterConditions.CategoryFilters = new List<string>(this.pageMatrix.FilterConditions.CategoryFilters.Distinct().ToList());
-                this.pageMatrix.FilterConditions.CategoryFilters.Add(category);
+                if (!this.pageMatrix.FilterConditions.CategoryFilters.Contains(category))
+                    this.pageMatrix.FilterConditions.CategoryFilters.Add(category);
             }
             else
             {
                 this.pageScanner.FilterConditions.CategoryFilters = new List<string>(this.pageScanner.FilterConditions.CategoryFilters.Distinct().ToList());
-                this.pageScanner.FilterConditions.CategoryFilters.Add(category);
+                if (!this.pageScanner.FilterConditions.CategoryFilters.Contains(category))
+                    this.pageScanner.FilterConditions.CategoryFilters.Add(category);
             }
         }
 
@@ -310,9 +312,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 {
                     if ((bool)CbxColumns.IsChecked)
                     {
-                        // Add does not check for duplicates, so the saved list can repeat an
-                        // index; Remove takes out one copy only.
-                        pageMatrix.ColumnsList.Add(index);
+                        // The binding also raises Checked when the drop-down first opens, so an
+                        // index is added only when the list lacks it.
+                        if (!pageMatrix.ColumnsList.Contains(index))
+                            pageMatrix.ColumnsList.Add(index);
                     }
                     else
                     {
@@ -323,7 +326,8 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 {
                     if ((bool)CbxColumns.IsChecked)
                     {
-                        pageScanner.ColumnsList.Add(index);
+                        if (!pageScanner.ColumnsList.Contains(index))
+                            pageScanner.ColumnsList.Add(index);
                     }
                     else
                     {
