@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 using log4net;
 using Microsoft.Win32;
 using DRANOVAN.Scanner.Elements.Code.Data.Enums;
@@ -82,6 +83,9 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 			this.NavForex.PrevLeftUp = BorderCurrencies_OnMouseUp;
 			this.NavFutures.PrevLeftUp = BorderFutures_OnMouseUp;
 
+			// The dynamic-list buttons have white labels, for the dark navigation background.
+			this.LbLists.Background = new SolidColorBrush(Constants.Colors.HeatmapNavigationBackground);
+			this.LbLists.Foreground = Brushes.White;
 			foreach(var dynamicList in this.dynamicLists) {
 				var navButton = new NavButton(dynamicList);
 				navButton.SetParent(this.mainWindow);

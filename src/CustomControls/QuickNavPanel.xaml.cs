@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 using DRANOVAN.Scanner.Elements.Code.Data.Filtering;
 using DRANOVAN.Scanner.Elements.Code.Data.Main;
 using DRANOVAN.Scanner.Elements.Code.Data.Enums;
@@ -29,6 +30,9 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
         {
             this.mainWindow = mainWindow;
             navigationHandler = mainWindow.NavigationHandler;
+            // The nav labels are written white, for the dark navigation background.
+            Background = new SolidColorBrush(Constants.Colors.ScannerNavigationBackground);
+            Foreground = Brushes.White;
 
             // Each assignment adds the handler again, so the buttons are joined here once.
             NavHome.PrevLeftUp = BorderHome_OnMouseUp;

@@ -91,6 +91,9 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 			if ( this.mainWindow.NavigationHandler.activeNavItem == Code.Data.Enums.Navigation.Dashboard ) {
 				ConfigFileService.OverwriteConfig<FilterConditions>( "scannerfilters", this.mainWindow.PageScanner.FilterConditions );
 			}
+			if ( this.mainWindow.CustomListsAddWindow != null ) {
+				this.mainWindow.CustomListsAddWindow.UpdateGrid();
+			}
 			this.mainWindow.PageScanner.ScannerGrid.FilterGrid();
 		}
 

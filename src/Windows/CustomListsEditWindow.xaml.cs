@@ -65,7 +65,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
         {
             var dialogYesNo = new DialogYesNo("Are you sure you want to delete your custom list?", "")
             {
-                Owner = mainWindow
+                Owner = this
             };
             dialogYesNo.ShowDialog();
             // DialogResult is null when the dialog closes without Yes or No. Only an explicit Yes

@@ -39,11 +39,10 @@ namespace DRANOVAN.Scanner.Elements.Windows {
         public QuickNavSettingsWindow(DRANOVAN.Scanner.Elements.Windows.ScannerWindow mainWindow, DRANOVAN.Scanner.Elements.Code.Data.Main.QuickNavSettings quickNavSettings) {
             this.InitializeComponent();
             this.mainWindow = mainWindow;
-            // The dialog edits this list in place rather than a copy, so additions and removals
-            // reach the passed settings object as soon as they happen, whether or not Save is
-            // pressed.
-            this.customLists = quickNavSettings.CustomLists;
-            this.dynamicLists = quickNavSettings.DynamicLists;
+            // The dialog edits copies of the lists, so additions and removals reach the panel's
+            // settings only when Save hands them on; Cancel leaves them as they were.
+            this.customLists = new System.Collections.Generic.List<DRANOVAN.Scanner.Elements.Code.Data.Filtering.FilterConditions>(quickNavSettings.CustomLists);
+            this.dynamicLists = new System.Collections.Generic.List<DRANOVAN.Scanner.Elements.Code.Data.Main.DynamicList>(quickNavSettings.DynamicLists);
             if (DRANOVAN.Scanner.Elements.Code.Helpers.Constants.Application.SupportedHeatGrids.Contains(DRANOVAN.Scanner.Elements.Code.Data.Enums.TabType.Index)) {
                 this.CbxIndices.IsChecked = new System.Nullable<bool>(quickNavSettings.ShowIndices);
                 this.HeatIndicesLbl.Visibility = System.Windows.Visibility.Visible;
@@ -273,8 +272,8 @@ namespace DRANOVAN.Scanner.Elements.Windows {
         
         private void BtnSave_OnClick(object sender, System.Windows.RoutedEventArgs e) {
             // IsChecked.Value assumes each box is true or false. None of these boxes is
-            // three-state, and each one is set in the constructor. The new settings share the same
-            // list instances the dialog edited.
+            // three-state, and each one is set in the constructor. The new settings take the lists the
+            // dialog edited.
             this.mainWindow.QuickNavPanel.QuickNavigationList = new DRANOVAN.Scanner.Elements.Code.Data.Main.QuickNavSettings((this.CbxDash.IsChecked.Value), (this.CbxMatrix.IsChecked.Value), (this.CbxForex.IsChecked.Value), (this.CbxFutures.IsChecked.Value), (this.CbxIndices.IsChecked.Value), (this.CbxEtf.IsChecked.Value), (this.CbxEditLists.IsChecked.Value), (this.CbxAddList.IsChecked.Value), (this.CbxQuickNav.IsChecked.Value), this.customLists, this.dynamicLists);
             // The settings are stored before the bar is rebuilt from them, and the window closes
             // only after both steps finish.
