@@ -90,7 +90,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 ValuesForeground = (System.Windows.Media.SolidColorBrush)Application.Current.Resources["PrimaryHueLightBrush"],
                 ValuesFrequency = 2,
                 SkipFirstValue = true,
-                XValuesArray = new string[] { "60", "240", "Daily", "Weekly" },
+                XValuesArray = new string[] { "Weekly", "Daily", "240", "60" },
                 ValueType = ValueTypes.Custom
             };
             CoordinateAxis yAxis = new CoordinateAxis

@@ -275,7 +275,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 Stroke = new SolidColorBrush(Constants.Colors.LightGrey),
                 ValuesFrequency = 2,
                 SkipFirstValue = true,
-                XValuesArray = new[] { "60", "240", "Daily", "Weekly" },
+                XValuesArray = new[] { "Weekly", "Daily", "240", "60" },
                 ValueType = AmCharts.Windows.Primitives.ValueTypes.String
             };
 
@@ -911,8 +911,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
             doWorkEventArgs.Result = resetZoom;
 
-            if (pageMatrix.MatrixGrid.ActiveItem != null)
-                DataCollection.Data = mainWindow.DataProvider.GetPriceChartData(ActiveItem.Symbol, TimeframeString).OrderBy(x => x.Date).ToList();
+            // ActiveItem is read once, as the UI thread may clear it meanwhile.
+            var activeItem = pageMatrix.MatrixGrid.ActiveItem;
+            if (activeItem != null)
+                DataCollection.Data = mainWindow.DataProvider.GetPriceChartData(activeItem.Symbol, TimeframeString).OrderBy(x => x.Date).ToList();
         }
 
         /// <summary>
@@ -923,7 +925,8 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
         private void WorkerOnRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs runWorkerCompletedEventArgs)
         {
             ActiveItem = DataList.SingleOrDefault(x => x.Symbol == ActiveSymbol);
-            var resetZoom = (bool)runWorkerCompletedEventArgs.Result;
+            // A failed fetch has no Result and shows as no data.
+            var resetZoom = runWorkerCompletedEventArgs.Error == null && (bool)runWorkerCompletedEventArgs.Result;
 
             if (ActiveItem != null)
             {
@@ -933,7 +936,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 // while the worker was busy.
                 if (ActiveItem.Symbol == processedSymbol)
                 {
-                    if (DataCollection.Data.Count > 0)
+                    if (runWorkerCompletedEventArgs.Error == null && DataCollection.Data.Count > 0)
                     {
                         PriceChart.Visibility = Visibility.Visible;
 

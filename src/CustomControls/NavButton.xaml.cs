@@ -189,17 +189,16 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
         {
             mainWindow.NavigationHandler.activeNavItem = Navigation.DynamicList;
             FilterConditions filterConditions;
-            // With no category filters on the current page, a new FilterConditions is built from
-            // customList. Otherwise the stored customList itself is handed to the page, after its
-            // CategoryFilters are replaced, so the category selection carries over to the dynamic
-            // list.
+            // The page always gets a copy of customList. With category filters on the current
+            // page, the copy's CategoryFilters are replaced, so the category selection carries over
+            // to the dynamic list.
             if (mainWindow.PageScanner.FilterConditions.CategoryFilters.Count == 0)
             {
                 filterConditions = new FilterConditions(customList);
             }
             else
             {
-                filterConditions = customList;
+                filterConditions = new FilterConditions(customList);
                 // A new list is made rather than sharing the page's instance, because that
                 // instance is replaced at the next line.
                 filterConditions.CategoryFilters = new List<string>(mainWindow.PageScanner.FilterConditions.CategoryFilters);

@@ -276,9 +276,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 							File.Delete(resultingFile);
 						}
 
-						Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile(resultingFile);
-						zip.AddDirectory(folder);
-						zip.Save();
+						using(Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile(resultingFile)) {
+							zip.AddDirectory(folder);
+							zip.Save();
+						}
 
 						// The copied folder is only staging for the zip and is deleted once the
 						// archive is saved.

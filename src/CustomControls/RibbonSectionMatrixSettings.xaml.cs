@@ -217,9 +217,30 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
         internal void ResetSettings()
         {
-            // Builds fresh conditions from the application settings, then pushes them to the
-            // panels and grid before the grid is reset.
+            // Builds fresh conditions from the application settings, puts the panels back to their
+            // defaults and the sliders to the new ranges, then pushes them to the grid before the
+            // grid is reset.
             pageMatrix.FilterConditions = new FilterConditions(mainWindow.ApplicationSettings, true);
+
+            PanelSignalSettings.SignalsList.Clear();
+            PanelSignalSettings.Initialize();
+            PanelSideSettings.SidesList.Clear();
+            PanelSideSettings.Initialize();
+
+            SliderRR.HigherValue = pageMatrix.FilterConditions.HigherRR;
+            SliderRR.LowerValue = pageMatrix.FilterConditions.LowerRR;
+            SliderQScore.HigherValue = pageMatrix.FilterConditions.HigherQScore;
+            SliderQScore.LowerValue = pageMatrix.FilterConditions.LowerQScore;
+            SliderPrice.HigherValue = pageMatrix.FilterConditions.MaxPrice;
+            SliderPrice.LowerValue = pageMatrix.FilterConditions.MinPrice;
+            SliderNav60.HigherValue = pageMatrix.FilterConditions.MaxNav60;
+            SliderNav60.LowerValue = pageMatrix.FilterConditions.MinNav60;
+            SliderNav240.HigherValue = pageMatrix.FilterConditions.MaxNav240;
+            SliderNav240.LowerValue = pageMatrix.FilterConditions.MinNav240;
+            SliderNavD.HigherValue = pageMatrix.FilterConditions.MaxNavD;
+            SliderNavD.LowerValue = pageMatrix.FilterConditions.MinNavD;
+            SliderNavW.HigherValue = pageMatrix.FilterConditions.MaxNavW;
+            SliderNavW.LowerValue = pageMatrix.FilterConditions.MinNavW;
 
             SetSettingsValues();
 

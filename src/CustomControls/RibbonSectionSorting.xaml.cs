@@ -265,8 +265,14 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             isClearingSorting = true;
             // Unlike ResetSettings, this builds conditions from the constructor flag alone, not
             // from application settings. Range values therefore come from that constructor's
-            // defaults.
-            pageScanner.FilterConditions = new FilterConditions(true);
+            // defaults; the instrument, category and timeframe filters are kept.
+            var filterConditions = pageScanner.FilterConditions;
+            pageScanner.FilterConditions = new FilterConditions(true)
+            {
+                InstrumentFilters = filterConditions.InstrumentFilters,
+                CategoryFilters = filterConditions.CategoryFilters,
+                TimeframeFilters = filterConditions.TimeframeFilters
+            };
 
             //Reset Sorting
             pageScanner.FilterConditions.SortingConditions.SortByWeekly = null;

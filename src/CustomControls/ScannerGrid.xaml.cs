@@ -130,7 +130,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
             ActiveSymbol = "AAPL";
             // Prefers this default symbol, then falls back to the first row. With an empty list
-            // ActiveItem stays null, and PopulateChartsPanelDRANOVANSays then throws.
+            // ActiveItem stays null and the panel is left empty.
             var activeItem = DataList.SingleOrDefault(x => x.Symbol == ActiveSymbol);
             if (activeItem == null)
             {
@@ -142,7 +142,8 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             }
             ActiveItem = activeItem;
 
-            PopulateChartsPanel();
+            if (ActiveItem != null)
+                PopulateChartsPanel();
         }
 
         internal void InitializeChartPrice()
@@ -176,7 +177,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 Stroke = new SolidColorBrush(Constants.Colors.LightGrey),
                 ValuesFrequency = 2,
                 SkipFirstValue = true,
-                XValuesArray = new string[] { "60", "240", "Daily", "Weekly" },
+                XValuesArray = new string[] { "Weekly", "Daily", "240", "60" },
                 ValueType = ValueTypes.Mode
             };
             CoordinateAxis yAxis = new CoordinateAxis()
@@ -209,9 +210,11 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
             if (OpenSymbolParagraph != null)
             {
-                // If the open paragraph's symbol is missing from the refreshed data,
-                // SingleOrDefault returns null and this throws. A duplicated symbol throws too.
-                DataList.SingleOrDefault(x => x.Symbol == OpenSymbolParagraph.Symbol).ParagraphOpen = true;
+                // A symbol missing from the refreshed data has no paragraph to open. A duplicated
+                // symbol throws.
+                var item = DataList.SingleOrDefault(x => x.Symbol == OpenSymbolParagraph.Symbol);
+                if (item != null)
+                    item.ParagraphOpen = true;
             }
 
             var dataSource = (CollectionViewSource)FindResource("DataSource");
@@ -219,8 +222,11 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             FilterGrid();
             
             UpdateChartInfo();
-            PopulateChartsPanelDRANOVANSays();
-            PopulateChartsPanelLandscape();
+            if (ActiveItem != null)
+            {
+                PopulateChartsPanelDRANOVANSays();
+                PopulateChartsPanelLandscape();
+            }
         }
 
         internal void ResetGrid()
@@ -603,8 +609,8 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
         {
             var chartBullet = new List<ChartBulletData>();
 
-            // The indices 1 to 4 put weekly, daily, 240 and 60 in that order, while the axis
-            // labels in InitializeChartLandscape read 60, 240, Daily, Weekly.
+            // The indices 1 to 4 put weekly, daily, 240 and 60 in that order, as the axis labels in
+            // InitializeChartLandscape read.
             chartBullet.Add(new ChartBulletData(1, ActiveItem.InfoWeekly));
             chartBullet.Add(new ChartBulletData(2, ActiveItem.InfoDaily));
             chartBullet.Add(new ChartBulletData(3, ActiveItem.Info240));
@@ -671,12 +677,13 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             var reset = (bool)doWorkEventArgs.Argument;
             doWorkEventArgs.Result = reset;
 
-            if (ActiveItem != null)
+            // Runs on a worker thread and reads ActiveItem once, without a lock; the symbol may
+            // change meanwhile, which is why completion compares against processedSymbol. Rows are
+            // sorted by date so the last 40 records are the most recent.
+            var activeItem = ActiveItem;
+            if (activeItem != null)
             {
-                // Runs on a worker thread and reads ActiveItem without a lock; the symbol may
-                // change meanwhile, which is why completion compares against processedSymbol. Rows
-                // are sorted by date so the last 40 records are the most recent.
-                DataCollection.Data = mainWindow.DataProvider.GetPriceChartData(ActiveItem.Symbol, TimeframeString)
+                DataCollection.Data = mainWindow.DataProvider.GetPriceChartData(activeItem.Symbol, TimeframeString)
                     .OrderBy(x => x.Date).ToList();
             }
         }
@@ -684,17 +691,22 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
         private void WorkerOnRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs runWorkerCompletedEventArgs)
         {
             // Re-resolves the active row from the current list, because Update may have replaced
-            // DataList while the fetch was running. If the symbol is no longer in the list,
-            // ActiveItem is null here and the next line throws.
+            // DataList while the fetch was running. A failed fetch has no Result and shows as no
+            // data.
             ActiveItem = DataList.SingleOrDefault(x => x.Symbol == ActiveSymbol);
-            var reset = (bool)runWorkerCompletedEventArgs.Result;
+            var reset = runWorkerCompletedEventArgs.Error == null && (bool)runWorkerCompletedEventArgs.Result;
 
+            if (ActiveItem == null)
+            {
+                LoadingOverlay.Visibility = Visibility.Visible;
+                LblOverlayText.Content = $"No symbol is selected";
+            }
             // A mismatch means the selection moved while the worker was busy;
             // PopulateChartsPanelPriceChart skipped the new request then, so the fetch is started
             // again for the current symbol.
-            if (ActiveItem.Symbol == processedSymbol)
+            else if (ActiveItem.Symbol == processedSymbol)
             {
-                if (DataCollection.Data.Count > 0)
+                if (runWorkerCompletedEventArgs.Error == null && DataCollection.Data.Count > 0)
                 {
                     PriceChart.Visibility = Visibility.Visible;
                     LoadingOverlay.Visibility = Visibility.Collapsed;

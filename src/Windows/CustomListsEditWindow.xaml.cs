@@ -33,6 +33,8 @@ namespace DRANOVAN.Scanner.Elements.Windows
             LvCustomLists.DisplayMemberPath = "FilterTitle";
             LvCustomLists.SelectedValuePath = "FilterTitle";
             this.ContentRendered += OnContentRendered;
+            this.Closed += (sender, e) => DependencyPropertyDescriptor.FromProperty(ScrollViewer.ComputedVerticalScrollBarVisibilityProperty,
+                typeof(ScrollViewer)).RemoveValueChanged(InstrumentsView, VerticalScrollBarVisibilityChanged);
         }
         /// <summary>
         /// Method then updates the ui to reflect the changes to the list

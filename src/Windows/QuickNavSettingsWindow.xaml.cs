@@ -259,7 +259,7 @@ namespace DRANOVAN.Scanner.Elements.Windows {
             // next keystroke adds text instead of replacing it.
             if (((editableTextBox != null) 
                         && (editableTextBox.SelectionLength == 1))) {
-                editableTextBox.Select(editableTextBox.SelectionLength, 0);
+                editableTextBox.Select(editableTextBox.SelectionStart + editableTextBox.SelectionLength, 0);
             }
             // Clearing the selection keeps typed text from committing the previously highlighted
             // item.

@@ -422,8 +422,10 @@ namespace DRANOVAN.Scanner.Elements.Windows
 
         private void OnClosed(object sender, EventArgs eventArgs)
         {
-            // Chart windows are closed together with the main window.
+            // Chart windows are closed together with the main window, and both timers stop.
             NavigationHandler.CloseOpenCharts();
+            timer.Dispose();
+            UpdateTimer?.Dispose();
         }
 
         public void UpdateWindow()

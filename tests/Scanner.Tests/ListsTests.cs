@@ -41,6 +41,24 @@ namespace Scanner.Tests
         }
 
         [Fact]
+        public void CopyOfAList_KeepsItsFiltersOnceUnderANewId()
+        {
+            var list = List("Banks", "HDFC");
+            list.TimeframeFilters.Remove(Timeframes.Minutes60);
+            list.OrderColumn = OrderableColumns.QualityScore;
+            list.MinPrice = 50;
+            list.HigherQScore = 20;
+
+            var copy = new FilterConditions(new FilterConditions(list));
+
+            Assert.NotEqual(list.Id, copy.Id);
+            Assert.Equal(list.CategoryFilters, copy.CategoryFilters);
+            Assert.Equal(list.TimeframeFilters, copy.TimeframeFilters);
+            Assert.Equal((OrderableColumns.QualityScore, 50.0, 20.0), (copy.OrderColumn, copy.MinPrice, copy.HigherQScore));
+            Assert.Equal(new[] { "HDFC" }, copy.InstrumentFilters.Select(x => x.Symbol));
+        }
+
+        [Fact]
         public void SaveSettings_ThenLoadSettings_KeepsTitlesInstrumentsAndIds()
         {
             var saved = new List<FilterConditions> { List("Banks", "HDFC", "ICICI"), List("Autos", "TATA") };

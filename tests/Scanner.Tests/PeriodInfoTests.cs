@@ -6,7 +6,7 @@ namespace Scanner.Tests
 {
     public class PeriodInfoTests
     {
-        private static PeriodInfo Period(string position, int? bars, float? price = 105, int? previousTrend = 0, int previousBarPosition = 0)
+        private static PeriodInfo Period(string position, int? bars, float? price = 105, int? previousTrend = 0, int? previousBarPosition = 0)
         {
             return new PeriodInfo(110, 100, 90, bars, position, price, null, null, previousTrend, previousBarPosition,
                 1.23456, 2, 1, 1.5, null, null, null, null, null, null, null, null, 2);
@@ -16,6 +16,7 @@ namespace Scanner.Tests
         [InlineData("Long", 3, "Long")]
         [InlineData("Long.Top", 1, "LSTop")]
         [InlineData("Short.Bot", 2, "LSBottom")]
+        [InlineData("Long.Bot", 2, "LSBottom")]
         [InlineData("short", 4, "Short")]
         [InlineData("inside bot", 2, "Bottom")]
         [InlineData("inside top", 2, "Top")]
@@ -50,6 +51,7 @@ namespace Scanner.Tests
             Assert.Null(period.Bars);
             Assert.Equal(BoxValues.Short, period.PreviousBarPosition);
             Assert.Null(Period("inside", 1, previousBarPosition: 5).PreviousBarPosition);
+            Assert.Null(Period("inside", 1, previousBarPosition: null).PreviousBarPosition);
             Assert.Equal(1.23, period.Open);
         }
 

@@ -8,7 +8,7 @@ namespace Scanner.Tests
 {
     public class ScannerFilterTests
     {
-        private static PeriodInfo Box(BoxValues box, int bars = 3, BoxValues previous = BoxValues.Neutral)
+        private static PeriodInfo Box(BoxValues box, int bars = 3, BoxValues? previous = BoxValues.Neutral)
         {
             return new PeriodInfo { BoxValue = box, Bars = bars, PreviousBarPosition = previous };
         }
@@ -74,6 +74,8 @@ namespace Scanner.Tests
             Assert.True(Entry(Box(BoxValues.Neutral), Box(BoxValues.Long, 1, BoxValues.Top)).FilterSortingOld(conditions));
             // Both timeframes long for several bars: no fresh breakout.
             Assert.False(Entry(Box(BoxValues.Long, 2), Box(BoxValues.Long, 2)).FilterSortingOld(conditions));
+            // A first bar above the box with no previous bar position known is no breakout.
+            Assert.False(Entry(Box(BoxValues.Long, 1, null), Box(BoxValues.Neutral)).FilterSortingOld(conditions));
         }
     }
 }

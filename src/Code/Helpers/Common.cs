@@ -681,11 +681,10 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             {
                 if (!sortingConditions.PreviousTrend.HasValue || sortingConditions.PreviousTrend == entryInfo.PreviousTrend)
                 {
-                    // PreviousBarPosition.Value is read only when the filter lists positions; an
-                    // entry with no previous bar position then throws instead of failing the
-                    // check.
+                    // When the filter lists positions, an entry with no previous bar position
+                    // fails the check.
                     if (sortingConditions.PreviousBarPositions.Count == 0 ||
-                        sortingConditions.PreviousBarPositions.Contains(entryInfo.PreviousBarPosition.Value))
+                        (entryInfo.PreviousBarPosition.HasValue && sortingConditions.PreviousBarPositions.Contains(entryInfo.PreviousBarPosition.Value)))
                     {
                         if (!sortingConditions.StartBarCount.HasValue && !sortingConditions.EndBarCount.HasValue)
                             return true;

@@ -90,13 +90,15 @@ public static class ConfigFileService
             if (!Directory.Exists(Path.GetPathRoot(path)))
                 path = Path.Combine(Paths.SettingsDirC, settingsName + "_settings.config");
 
+            // The settings are serialized before the old file is deleted, so a failure keeps it.
+            var jObject = JToken.Parse(JsonConvert.SerializeObject(newConfig));
+            var formattedJson = jObject.ToString(Newtonsoft.Json.Formatting.Indented);
+
             if (File.Exists(path))
             {
                 File.Delete(path);
             }
 
-            var jObject = JToken.Parse(JsonConvert.SerializeObject(newConfig));
-            var formattedJson = jObject.ToString(Newtonsoft.Json.Formatting.Indented);
             FileService.CreateSimpleTextFile(path, formattedJson);
 
             return newConfig;

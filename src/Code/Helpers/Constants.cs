@@ -117,7 +117,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             internal static string AuthenticationUrl = AtService("http://api.vendor.example/v2.1/auth.php?username={0}&password={1}&source=tasindia&return=str");
             internal static string ForgotPasswordUrl = AtService("http://www.vendor.example/is.php?task=forgot-password&email={0}");
             internal static string DataServiceUrl = AtService("http://api.vendor.example/v2.1/esignal.php?t={0}&user_id={1}&token={2}&source=tasindia");
-            internal static string InstallerUrl = "http://downloads.vendor.example/FenveTecIndia.exe";
+            internal static string InstallerUrl = "https://downloads.vendor.example/FenveTecIndia.exe";
 
             /// <summary>
             /// The environment variable SCANNER_SERVICE_URL (an http or https address such as

@@ -266,7 +266,8 @@ namespace DRANOVAN.Scanner.Elements.CustomControls.SCXCharts
             if (!this.IsMatrix)
             {
                 // While that grid's PriceChartWorker is busy the whole request is dropped. The
-                // timeframe, the list selection and the chart info all stay as they were.
+                // timeframe and the chart info stay as they were, and the list selection is put
+                // back to the grid's timeframe (the list order follows Timeframes).
                 if (!this.MainWindow.PageScanner.ScannerGrid.PriceChartWorker.IsBusy)
                 {
                     if (!string.IsNullOrEmpty(timeframe))
@@ -302,6 +303,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls.SCXCharts
                     // current timeframe.
                     this.MainWindow.PageScanner.ScannerGrid.UpdateChartInfo(true);
                 }
+                else
+                {
+                    this.LBTimeframe.SelectedIndex = (int)this.MainWindow.PageScanner.ScannerGrid.Timeframe;
+                }
             }
             else
             {
@@ -331,6 +336,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls.SCXCharts
                         }
                     }
                     this.MainWindow.PageMatrix.MatrixGrid.UpdateChartInfo(true);
+                }
+                else
+                {
+                    this.LBTimeframe.SelectedIndex = (int)this.MainWindow.PageMatrix.MatrixGrid.Timeframe;
                 }
             }
         }

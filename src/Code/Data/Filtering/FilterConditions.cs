@@ -147,24 +147,27 @@ namespace DRANOVAN.Scanner.Elements.Code.Data.Filtering
 
             //need to have them be diffrent references
             InstrumentFilters = new List<DataEntry>(conditions.InstrumentFilters);
-            // The copy keeps the source categories and then the defaults are appended below, so a
-            // category in both appears twice.
             CategoryFilters = new List<string>(conditions.CategoryFilters);
 
-            // Timeframes, order column and numeric ranges are not copied; they come back as
-            // defaults.
+            // Timeframes, order column and numeric ranges are copied as they are.
             SortingConditions = new SortingConditions(conditions.SortingConditions);
-            TimeframeFilters = new List<Timeframes>();
-            OrderColumn = OrderableColumns.NULL;
+            TimeframeFilters = new List<Timeframes>(conditions.TimeframeFilters);
+            OrderColumn = conditions.OrderColumn;
 
-            TimeframeFilters.Add(Timeframes.Weekly);
-            TimeframeFilters.Add(Timeframes.Daily);
-            TimeframeFilters.Add(Timeframes.Minutes240);
-            TimeframeFilters.Add(Timeframes.Minutes60);
-            foreach (var category in Constants.Application.DefaultFilterCategories)
-            {
-                CategoryFilters.Add(category);
-            }
+            MinPrice = conditions.MinPrice;
+            MaxPrice = conditions.MaxPrice;
+            MinNav60 = conditions.MinNav60;
+            MaxNav60 = conditions.MaxNav60;
+            MinNav240 = conditions.MinNav240;
+            MaxNav240 = conditions.MaxNav240;
+            MinNavD = conditions.MinNavD;
+            MaxNavD = conditions.MaxNavD;
+            MinNavW = conditions.MinNavW;
+            MaxNavW = conditions.MaxNavW;
+            LowerRR = conditions.LowerRR;
+            HigherRR = conditions.HigherRR;
+            LowerQScore = conditions.LowerQScore;
+            HigherQScore = conditions.HigherQScore;
         }
 
 	    /// <summary>

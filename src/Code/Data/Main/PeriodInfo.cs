@@ -97,8 +97,8 @@ namespace DRANOVAN.Scanner.Elements.Code.Data.Main
             PreviousTrend = previousTrend;
             FlashInfo = GetFlashInfo();
             BoxValue = GetBoxValue(Position).Value;
-            // Maps -1, 0 and 1 to Short, Neutral and Long. Any other value gives null.
-            PreviousBarPosition = GetPrevBarPos(previousBarPosition.Value);
+            // Maps -1, 0 and 1 to Short, Neutral and Long. Any other value, or none, gives null.
+            PreviousBarPosition = GetPrevBarPos(previousBarPosition);
 
             // A neutral state with a zero bar count is stored as null, so Details is built from
             // the null value. This must stay before GetDetails.
@@ -111,7 +111,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Data.Main
         /// <summary>
         /// Converts the numeric previous bar position into a box state.
         /// </summary>
-        private BoxValues? GetPrevBarPos (int val)
+        private BoxValues? GetPrevBarPos (int? val)
         {
             switch (val)
             {
@@ -225,10 +225,10 @@ namespace DRANOVAN.Scanner.Elements.Code.Data.Main
             }
             if (lowerCaseValue.Contains(".top"))
                 return BoxValues.LSTop;
-            if (lowerCaseValue.Contains("long"))
-                return BoxValues.Long;
             if (lowerCaseValue.Contains(".bot"))
                 return BoxValues.LSBottom;
+            if (lowerCaseValue.Contains("long"))
+                return BoxValues.Long;
             if (lowerCaseValue.Contains("short"))
                 return BoxValues.Short;
             // Plain "bot" and "top" are reached only when no dotted form or trend word matched.
