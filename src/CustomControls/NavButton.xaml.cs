@@ -188,17 +188,12 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
         private void ButtonOnPreviewMouseLeftButtonUpDynamicList(object sender, MouseButtonEventArgs mouseButtonEventArgs)
         {
             mainWindow.NavigationHandler.activeNavItem = Navigation.DynamicList;
-            FilterConditions filterConditions;
             // The page always gets a copy of customList. With category filters on the current
             // page, the copy's CategoryFilters are replaced, so the category selection carries over
             // to the dynamic list.
-            if (mainWindow.PageScanner.FilterConditions.CategoryFilters.Count == 0)
+            FilterConditions filterConditions = new FilterConditions(customList);
+            if (mainWindow.PageScanner.FilterConditions.CategoryFilters.Count != 0)
             {
-                filterConditions = new FilterConditions(customList);
-            }
-            else
-            {
-                filterConditions = new FilterConditions(customList);
                 // A new list is made rather than sharing the page's instance, because that
                 // instance is replaced at the next line.
                 filterConditions.CategoryFilters = new List<string>(mainWindow.PageScanner.FilterConditions.CategoryFilters);
