@@ -80,7 +80,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
 			// SingleOrDefault throws if more than one entry shares this index. With no entry, the
 			// gauges keep their previous data and are not re-initialised.
-			var marketBreatData = this.mainWindow.DataProvider.MarketBreath.SingleOrDefault(x => x.Index == index);
+			var marketBreatData = this.mainWindow.DataProvider.MarketBreadth.SingleOrDefault(x => x.Index == index);
 			var historicalBreath = mainWindow.DataProvider.ExchangeMetrics?.SingleOrDefault(x => x.ExchangeIndex == index);
 
 			// Live market data replaces the popup text set in the constructor from BreadthData. An

@@ -41,7 +41,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 		{
 			this.mainWindow = mainWindow;
 
-			MarketBreath = this.mainWindow.DataProvider.MarketBreath;
+			MarketBreath = this.mainWindow.DataProvider.MarketBreadth;
 			ExchangeMetrics = this.mainWindow.DataProvider.ExchangeMetrics;
 
 			BreathRibbonWeekly.ResetGaugeTo0();
@@ -78,7 +78,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 		/// </summary>
 		internal void Update()
 		{
-			MarketBreath = new List<ExchangeCurrentBreadthData>(mainWindow.DataProvider.MarketBreath);
+			MarketBreath = new List<ExchangeCurrentBreadthData>(mainWindow.DataProvider.MarketBreadth);
 			if (mainWindow.DataProvider.ExchangeMetrics != null)
 			{
 				ExchangeMetrics = new List<HistoricalBreadth>(mainWindow.DataProvider.ExchangeMetrics);

@@ -252,7 +252,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
             if (DataProvider.InstrumentCategories.Any(x => x.Type == "Indices"))
                 allowedIndices = true;
 
-            if (DataProvider.MarketBreath.Count > 0)
+            if (DataProvider.MarketBreadth.Count > 0)
                 allowedBreath = true;
 
             if (DataProvider.DataList.Count > 0)
@@ -289,7 +289,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
                             // SingleOrDefault yields null when there is no match and throws when
                             // more than one entry shares the index.
                             var breadth =
-                                DataProvider.MarketBreath.SingleOrDefault(
+                                DataProvider.MarketBreadth.SingleOrDefault(
                                     x => x.Index == breadthChart.ExchangeIndex);
                             var exchangeMetric =
                                 DataProvider.ExchangeMetrics?.SingleOrDefault(

@@ -25,14 +25,14 @@ namespace Scanner.Tests
         public void InstrumentBoxLevelsAreCopiedOntoTheBreadthEntryOfItsSymbol()
         {
             var provider = new DataProvider();
-            provider.MarketBreath = RESTConnector.ParseBreadth("""
+            provider.MarketBreadth = RESTConnector.ParseBreadth("""
                 [{"title":"Nifty 50","index":0,"symbol":"NIFTY","tabType":"Index"}]
                 """);
             provider.DataList = RESTConnector.ParseInstruments("""
                 [{"symbol":"NIFTY","weekly":{"top":"110","center":"105","bottom":"100"}}]
                 """, new List<Betas>(), new List<DataEntry>());
 
-            var breadth = provider.MarketBreath[0];
+            var breadth = provider.MarketBreadth[0];
             Assert.Equal(110, breadth.Weekly.Top);
             Assert.Equal(105, breadth.Weekly.POC);
             Assert.Equal(100, breadth.Weekly.Bot);

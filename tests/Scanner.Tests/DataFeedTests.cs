@@ -195,7 +195,7 @@ namespace Scanner.Tests
             try
             {
                 var provider = new DataProvider();
-                provider.MarketBreath = RESTConnector.ParseBreadth("""
+                provider.MarketBreadth = RESTConnector.ParseBreadth("""
                     [{"title":"Nifty 50","index":0,"symbol":"NIFTY","tabType":"Index"},
                      {"title":"ETF","index":1,"tabType":"ETF"},
                      {"title":"Mixed","index":2}]
@@ -207,7 +207,7 @@ namespace Scanner.Tests
                 Assert.Equal(
                     new[] { "Other:Other", "Currencies:Other", "Mixed:Other", "ETFs:ETFs", "ETF:ETFs", "Indices:Indices", "Nifty 50:Indices" },
                     provider.InstrumentCategories.Select(x => x.Name + ":" + x.Type));
-                Assert.Equal(3, provider.MarketBreath.Count);
+                Assert.Equal(3, provider.MarketBreadth.Count);
             }
             finally
             {

@@ -24,7 +24,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
 
             get { return dataList; }
         }
-        internal List<ExchangeCurrentBreadthData> MarketBreath { get; set; }
+        internal List<ExchangeCurrentBreadthData> MarketBreadth { get; set; }
         internal List<HistoricalBreadth> ExchangeMetrics { get; set; }
         internal List<Betas> BetasList { get; set; }
         internal List<Message> Messages { get; set; }
@@ -73,13 +73,13 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             var tmpBreath = connector.BreathData;
             if (tmpBreath != null && tmpBreath.Count() > 0)
             {
-                MarketBreath = tmpBreath;
+                MarketBreadth = tmpBreath;
             }
-            // Later steps iterate MarketBreath, so it is kept non-null even when no breadth has
+            // Later steps iterate MarketBreadth, so it is kept non-null even when no breadth has
             // ever been received.
-            if (MarketBreath == null)
+            if (MarketBreadth == null)
             {
-                MarketBreath = new List<ExchangeCurrentBreadthData>();
+                MarketBreadth = new List<ExchangeCurrentBreadthData>();
             }
             var tmpMetrics = connector.MetricsData;
             if (tmpMetrics != null && tmpMetrics.Count() > 0)
@@ -90,7 +90,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             var tmpList = connector.DataList.OrderBy(o => o.Symbol).ToList();
             if (tmpList.Count > 0)
             {
-                // Assigning DataList runs PerformAdditionalManipulations, so MarketBreath must
+                // Assigning DataList runs PerformAdditionalManipulations, so MarketBreadth must
                 // already hold this refresh's breadth before this line, or the levels are copied
                 // onto stale entries and categories are typed from old data.
                 DataList = tmpList;
@@ -169,9 +169,9 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
 
             foreach(DataEntry entry in DataList)
             {
-                if (MarketBreath != null)
+                if (MarketBreadth != null)
                 {
-                    foreach(ExchangeCurrentBreadthData tmpEntry in MarketBreath)
+                    foreach(ExchangeCurrentBreadthData tmpEntry in MarketBreadth)
                     {
                         if (entry.Symbol == tmpEntry.Symbol)
                         {
@@ -263,9 +263,9 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         /// </summary>
         private string GetExchangeType(string exchangeTitle)
         {
-            if (MarketBreath != null)
+            if (MarketBreadth != null)
             {
-                ExchangeCurrentBreadthData tmpEntry = MarketBreath.SingleOrDefault(x => x.Title == exchangeTitle);
+                ExchangeCurrentBreadthData tmpEntry = MarketBreadth.SingleOrDefault(x => x.Title == exchangeTitle);
                 if (tmpEntry != null && tmpEntry.TabTypes.Count == 1)
                 {
                     TabType type = tmpEntry.TabTypes[0];
@@ -278,13 +278,13 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                         case TabType.Index:
                             {
                                 // Side effect: an index exchange that isn't allowed by the
-                                // configured exchanges is dropped from MarketBreath while
+                                // configured exchanges is dropped from MarketBreadth while
                                 // categories are being built. It is still grouped under "Indices".
                                 if (!Constants.Application.AllowedExchanges.Contains("MPS_Global") &&
                                     !Constants.Application.AllowedExchanges.Contains("MPS_Breadth") &&
                                     !Constants.Application.AllowedExchanges.Any(x => x.Contains(exchangeTitle)))
                                 {
-                                    MarketBreath.Remove(tmpEntry);
+                                    MarketBreadth.Remove(tmpEntry);
                                 }
                                 return "Indices";
                             }
