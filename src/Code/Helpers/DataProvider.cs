@@ -70,10 +70,10 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             {
                 BetasList = tmpBetas;
             }
-            var tmpBreath = connector.BreathData;
-            if (tmpBreath != null && tmpBreath.Count() > 0)
+            var tmpBreadth = connector.BreadthData;
+            if (tmpBreadth != null && tmpBreadth.Count() > 0)
             {
-                MarketBreadth = tmpBreath;
+                MarketBreadth = tmpBreadth;
             }
             // Later steps iterate MarketBreadth, so it is kept non-null even when no breadth has
             // ever been received.

@@ -49,7 +49,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
 
         internal List<DataEntry> DataList { get; private set; } = new List<DataEntry>();
         internal List<Betas> BetasList { get; private set; } = new List<Betas>();
-        internal List<ExchangeCurrentBreadthData> BreathData { get; private set; } = new List<ExchangeCurrentBreadthData>();
+        internal List<ExchangeCurrentBreadthData> BreadthData { get; private set; } = new List<ExchangeCurrentBreadthData>();
         /// <summary>
         /// Null until the service has sent breadth history.
         /// </summary>
@@ -108,7 +108,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             {
                 return;
             }
-            BreathData = Fresher(breadth, BreathData);
+            BreadthData = Fresher(breadth, BreadthData);
 
             List<HistoricalBreadth> metrics = Read(FeedMetrics, string.Empty, ParseMetrics, out stop);
             if (stop)
