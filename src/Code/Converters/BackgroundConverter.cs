@@ -20,30 +20,30 @@ namespace DRANOVAN.Scanner.Elements.Code.Converters
         {
             try
             {
-                var peridInfo = value as PeriodInfo;
+                var periodInfo = value as PeriodInfo;
 
-                if (peridInfo != null)
+                if (periodInfo != null)
                 {
-                    var top = peridInfo.Top;
-                    var bot = peridInfo.Bottom;
+                    var top = periodInfo.Top;
+                    var bot = periodInfo.Bottom;
                     var range = top - bot;
 
-                    var pos = peridInfo.Position.ToLower();
+                    var pos = periodInfo.Position.ToLower();
 
                     // For a new box, the price is compared with the box edges to choose the above
                     // or below branch.
                     if (pos.Contains("new box"))
                     {
-                        var price = peridInfo.Price;
-                        bot = peridInfo.Price;
-                        top = peridInfo.Top;
+                        var price = periodInfo.Price;
+                        bot = periodInfo.Price;
+                        top = periodInfo.Top;
 
                         if (bot > top)
                             pos = "nbAbove";
                         else
                         {
-                            price = peridInfo.Price;
-                            bot = peridInfo.Bottom;
+                            price = periodInfo.Price;
+                            bot = periodInfo.Bottom;
 
                             if (price < bot)
                                 pos = "nbBelow";
@@ -52,8 +52,8 @@ namespace DRANOVAN.Scanner.Elements.Code.Converters
 
                     if (pos.Contains(".top") || pos.Contains("long") || pos == "nbAbove")
                     {
-                        bot = peridInfo.Price;
-                        top = peridInfo.Top;
+                        bot = periodInfo.Price;
+                        top = periodInfo.Top;
                         var diff = bot - top;
                         var d = (double) diff;
 
@@ -84,8 +84,8 @@ namespace DRANOVAN.Scanner.Elements.Code.Converters
 
                     if (pos.Contains(".bot") || pos.Contains("short") || pos == "nbBelow")
                     {
-                        bot = peridInfo.Bottom;
-                        top = peridInfo.Price;
+                        bot = periodInfo.Bottom;
+                        top = periodInfo.Price;
                         var diff = bot - top;
                         var d = (double) diff;
 

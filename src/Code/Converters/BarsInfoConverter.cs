@@ -20,24 +20,24 @@ namespace DRANOVAN.Scanner.Elements.Code.Converters
         {
             try
             {
-                var peridInfo = value as PeriodInfo;
+                var periodInfo = value as PeriodInfo;
 
                 // A null PeriodInfo or Position throws here and ends in an empty string from the
                 // catch.
-                var pos = peridInfo.Position.ToLower();
+                var pos = periodInfo.Position.ToLower();
                 var bars = string.Empty;
 
-                if (peridInfo.Bars != null)
-                    bars = peridInfo.Bars.ToString();
+                if (periodInfo.Bars != null)
+                    bars = periodInfo.Bars.ToString();
 
                 // "top" is tested before "bot", so a position holding both is labelled TOP.
                 if (pos.Contains("top"))
                 {
-                    if (peridInfo.BoxValue == BoxValues.Top)
+                    if (periodInfo.BoxValue == BoxValues.Top)
                     {
-                        if (peridInfo.PreviousTrend == 1)
+                        if (periodInfo.PreviousTrend == 1)
                             return string.Format("TOP {0} ▲", bars);
-                        else if (peridInfo.PreviousTrend == -1)
+                        else if (periodInfo.PreviousTrend == -1)
                             return string.Format("TOP {0} ▼", bars);
                     }
 
@@ -45,11 +45,11 @@ namespace DRANOVAN.Scanner.Elements.Code.Converters
                 }
                 else if (pos.Contains("bot"))
                 {
-                    if (peridInfo.BoxValue == BoxValues.Bottom)
+                    if (periodInfo.BoxValue == BoxValues.Bottom)
                     {
-                        if (peridInfo.PreviousTrend == 1)
+                        if (periodInfo.PreviousTrend == 1)
                             return string.Format("BOT {0} ▲", bars);
-                        else if (peridInfo.PreviousTrend == -1)
+                        else if (periodInfo.PreviousTrend == -1)
                             return string.Format("BOT {0} ▼", bars);
                     }
 
@@ -64,11 +64,11 @@ namespace DRANOVAN.Scanner.Elements.Code.Converters
 
                 // Outside a top or bottom position, arrows appear only for neutral or new-inside
                 // boxes.
-                if (peridInfo.BoxValue == BoxValues.Neutral || peridInfo.BoxValue == BoxValues.NewInside)
+                if (periodInfo.BoxValue == BoxValues.Neutral || periodInfo.BoxValue == BoxValues.NewInside)
                 {
-                    if (peridInfo.PreviousTrend == 1)
+                    if (periodInfo.PreviousTrend == 1)
                         return string.Format("{0} ▲", bars);
-                    else if (peridInfo.PreviousTrend == -1)
+                    else if (periodInfo.PreviousTrend == -1)
                         return string.Format("{0} ▼", bars);
                 }
 
