@@ -63,21 +63,21 @@ namespace DRANOVAN.Scanner.Elements.Code.Converters
                         var percentVal = (d/range)*100;
                         var difference = (double) percentVal;
 
-                        var ligthness = 0.0;
+                        var lightness = 0.0;
                         var difColor = 150.0;
 
                         // Darkening grows linearly and is capped at -0.3 from 150% on; 50% gives
                         // -0.3*50/150 = -0.1.
                         if (difference >= difColor)
                         {
-                            ligthness = -0.3;
+                            lightness = -0.3;
                         }
                         else
                         {
-                            ligthness = -0.3*difference/difColor;
+                            lightness = -0.3*difference/difColor;
                         }
 
-                        var color = Common.ChangeColorBrightness(Constants.Colors.LightGreen, ligthness);
+                        var color = Common.ChangeColorBrightness(Constants.Colors.LightGreen, lightness);
 
                         return color.ToString();
                     }
@@ -94,19 +94,19 @@ namespace DRANOVAN.Scanner.Elements.Code.Converters
                         var percentVal = (d/range)*100;
                         var difference = (double) percentVal;
 
-                        var ligthness = 0.0;
+                        var lightness = 0.0;
                         var difColor = 150.0;
 
                         if (difference >= difColor)
                         {
-                            ligthness = -0.3;
+                            lightness = -0.3;
                         }
                         else
                         {
-                            ligthness = -0.3*difference/difColor;
+                            lightness = -0.3*difference/difColor;
                         }
 
-                        var color = Common.ChangeColorBrightness(Constants.Colors.LightRed, ligthness);
+                        var color = Common.ChangeColorBrightness(Constants.Colors.LightRed, lightness);
 
                         return color.ToString();
                     }
