@@ -1159,9 +1159,9 @@ namespace DRANOVAN.Scanner.Elements.Code.Data.Main
             // left at 0, both distances equal Price and the ratio comes out as 1.00.
             if (this.Price != null && this.Price != this.Target && this.Price != this.StopLoss)
             {
-                double rDistance = Math.Abs(this.Target - (double)this.Price);
-                double rIMidpoint = Math.Abs((double)this.Price - this.StopLoss);
-                this.RiskRewardRatio = Math.Round((double)rDistance / (double)rIMidpoint, 2);
+                double rewardDistance = Math.Abs(this.Target - (double)this.Price);
+                double riskDistance = Math.Abs((double)this.Price - this.StopLoss);
+                this.RiskRewardRatio = Math.Round((double)rewardDistance / (double)riskDistance, 2);
             }
             // Rejection is applied last, so a rejected match still reports its TradeSide and a
             // ratio. Only TradeSignal changes to NONE here. Entry, StopLoss and Target stay at the
