@@ -1161,7 +1161,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Data.Main
             {
                 double rewardDistance = Math.Abs(this.Target - (double)this.Price);
                 double riskDistance = Math.Abs((double)this.Price - this.StopLoss);
-                this.RiskRewardRatio = Math.Round((double)rewardDistance / (double)riskDistance, 2);
+                this.RiskRewardRatio = Math.Round(rewardDistance / riskDistance, 2);
             }
             // Rejection is applied last, so a rejected match still reports its TradeSide and a
             // ratio. Only TradeSignal changes to NONE here. Entry, StopLoss and Target stay at the
