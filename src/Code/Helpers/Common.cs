@@ -129,9 +129,9 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         /// </summary>
         public static Color ChangeColorBrightness(Color color, double correctionFactor)
         {
-            double red = (float)color.R;
-            double green = (float)color.G;
-            double blue = (float)color.B;
+            double red = color.R;
+            double green = color.G;
+            double blue = color.B;
 
             if (correctionFactor < 0)
             {
