@@ -246,20 +246,20 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         {
             // ShowDialog blocks until the dialog closes. Owner keeps it centred on and tied to the
             // main window, and Topmost keeps it above chart windows.
-            QuickNavSettingsWindow quickNavDialog = new QuickNavSettingsWindow(this.mainWindow, this.quickNavPanel.QuickNavigationList) { Owner = (Window)this.mainWindow, Topmost = true };
+            QuickNavSettingsWindow quickNavDialog = new QuickNavSettingsWindow(this.mainWindow, this.quickNavPanel.QuickNavigationList) { Owner = this.mainWindow, Topmost = true };
             quickNavDialog.ShowDialog();
         }
 
         internal void OpenEditLists()
         {
-            CustomListsEditWindow editDialog = new CustomListsEditWindow(this.mainWindow) { Owner = (Window)this.mainWindow, Topmost = true };
+            CustomListsEditWindow editDialog = new CustomListsEditWindow(this.mainWindow) { Owner = this.mainWindow, Topmost = true };
             editDialog.ShowDialog();
         }
 
         internal void OpenAddNewList()
         {
             // A new list starts from fresh conditions created with the true flag.
-            CustomListsAddWindow addDialog = new CustomListsAddWindow(this.mainWindow, new FilterConditions(true), false) { Owner = (Window)this.mainWindow, Topmost = true };
+            CustomListsAddWindow addDialog = new CustomListsAddWindow(this.mainWindow, new FilterConditions(true), false) { Owner = this.mainWindow, Topmost = true };
             addDialog.ShowDialog();
         }
 
