@@ -649,7 +649,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                         if (howMuchOver >= chartWideEnd)
                             percentOfOver = -0.3;
                         else
-                            percentOfOver = -0.3 * howMuchOver / ((double)chartWideEnd);
+                            percentOfOver = -0.3 * howMuchOver / chartWideEnd;
                         var c = Common.ChangeColorBrightness(Constants.Colors.LightGreen, percentOfOver);
                         return c.ToString();
                     }
@@ -667,7 +667,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                         if (howMuchOver >= chartWideEnd)
                             percentOfOver = -0.3;
                         else
-                            percentOfOver = -0.3 * howMuchOver / ((double)chartWideEnd);
+                            percentOfOver = -0.3 * howMuchOver / chartWideEnd;
                         var c = Common.ChangeColorBrightness(Constants.Colors.LightRed, percentOfOver);
                         return c.ToString();
                     }
