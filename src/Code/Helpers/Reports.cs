@@ -642,8 +642,8 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                         // 150 and counts as the darkest shade.
                         double result = distance.Value;
                         double? ratio = result / height;
-                        double? yo = ratio * 100;
-                        double howMuchOver = yo.Value;
+                        double? percentOver = ratio * 100;
+                        double howMuchOver = percentOver.Value;
                         double chartWideEnd = 150;
                         double percentOfOver = 0;
                         if (howMuchOver >= chartWideEnd)
@@ -660,8 +660,8 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                         double? distance = info.Bottom - info.Price;
                         double result = distance.Value;
                         double? ratio = result / height;
-                        double? yo = ratio * 100;
-                        double howMuchOver = yo.Value;
+                        double? percentOver = ratio * 100;
+                        double howMuchOver = percentOver.Value;
                         double chartWideEnd = 150;
                         double percentOfOver = 0;
                         if (howMuchOver >= chartWideEnd)
