@@ -43,14 +43,14 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                         exportList.Add(new ReportCSVEntry(item));
                     }
                     string csvPath = Path.Combine(path, "DRANOVAN Profile Scanner Report.csv");
-                    var test = csvPath;
+                    var basePath = csvPath;
                     int count = 1;
                     // Adds a counter before the extension until the name is free: "Report.csv"
-                    // becomes "Report1.csv", then "Report2.csv". The base name is kept in test, so
+                    // becomes "Report1.csv", then "Report2.csv". The base name is kept in basePath, so
                     // numbers are not stacked as in "Report12".
                     while (File.Exists(csvPath))
                     {
-                        csvPath = Path.Combine(Path.GetDirectoryName(test), Path.GetFileNameWithoutExtension(test) + count.ToString() + Path.GetExtension(test));
+                        csvPath = Path.Combine(Path.GetDirectoryName(basePath), Path.GetFileNameWithoutExtension(basePath) + count.ToString() + Path.GetExtension(basePath));
                         count++;
                     }
                     RenderDoc(path, data, savedCharts);
@@ -198,13 +198,13 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             if (!string.IsNullOrEmpty(path))
             {
                 string myPath = Path.Combine(path, "DRANOVAN Profile Scanner Report.docx");
-                var test = myPath;
+                var basePath = myPath;
                 int count = 1;
                 // Same free-name search as for the CSV, so an existing report is never
                 // overwritten; File.Copy with false also throws if the name was taken meanwhile.
                 while (File.Exists(myPath))
                 {
-                    myPath = Path.Combine(Path.GetDirectoryName(test), Path.GetFileNameWithoutExtension(test) + count.ToString() + Path.GetExtension(test));
+                    myPath = Path.Combine(Path.GetDirectoryName(basePath), Path.GetFileNameWithoutExtension(basePath) + count.ToString() + Path.GetExtension(basePath));
                     count++;
                 }
                 File.Copy(Constants.Paths.ReportTemplate, myPath, false);
