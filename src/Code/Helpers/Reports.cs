@@ -197,20 +197,20 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             await Task.Delay(TimeSpan.FromSeconds(5));
             if (!string.IsNullOrEmpty(path))
             {
-                string myPath = Path.Combine(path, "DRANOVAN Profile Scanner Report.docx");
-                var basePath = myPath;
+                string docPath = Path.Combine(path, "DRANOVAN Profile Scanner Report.docx");
+                var basePath = docPath;
                 int count = 1;
                 // Same free-name search as for the CSV, so an existing report is never
                 // overwritten; File.Copy with false also throws if the name was taken meanwhile.
-                while (File.Exists(myPath))
+                while (File.Exists(docPath))
                 {
-                    myPath = Path.Combine(Path.GetDirectoryName(basePath), Path.GetFileNameWithoutExtension(basePath) + count.ToString() + Path.GetExtension(basePath));
+                    docPath = Path.Combine(Path.GetDirectoryName(basePath), Path.GetFileNameWithoutExtension(basePath) + count.ToString() + Path.GetExtension(basePath));
                     count++;
                 }
-                File.Copy(Constants.Paths.ReportTemplate, myPath, false);
+                File.Copy(Constants.Paths.ReportTemplate, docPath, false);
                 var word = new Microsoft.Office.Interop.Word.Application();
                 Microsoft.Office.Interop.Word.Documents docs = word.Documents;
-                Microsoft.Office.Interop.Word.Document doc = docs.Open(myPath);
+                Microsoft.Office.Interop.Word.Document doc = docs.Open(docPath);
                 var controls = new List<Microsoft.Office.Interop.Word.ContentControl>();
                 // The marker control is added at the last character, so in document order it comes
                 // after that copy's fields; fields of a copy are read with the index still on the
@@ -505,7 +505,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
 
                 }
 
-                // The document was opened from myPath, the report's own name, so it is saved there.
+                // The document was opened from docPath, the report's own name, so it is saved there.
                 doc.Save();
                 doc.Close();
                 word.Quit();
