@@ -28,8 +28,7 @@ public static class ConfigFileService
 
             if (File.Exists(path))
             {
-                var json = JsonConvert.DeserializeObject<T>(FileService.ReadJSONFile(path));
-                return json;
+                return JsonConvert.DeserializeObject<T>(FileService.ReadJSONFile(path));
             }
             else
             {
@@ -63,8 +62,7 @@ public static class ConfigFileService
 
             if (File.Exists(path))
             {
-                var json = JsonConvert.DeserializeObject<T>(FileService.ReadJSONFile(path));
-                return json;
+                return JsonConvert.DeserializeObject<T>(FileService.ReadJSONFile(path));
             }
             else
             {
