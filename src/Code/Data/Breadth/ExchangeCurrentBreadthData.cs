@@ -36,7 +36,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Data.Breadth
 
         internal ExchangeCurrentBreadthData(string name, int index, ExchangeCurrentBreadthPeriodInfo weekly, ExchangeCurrentBreadthPeriodInfo daily,
                                    ExchangeCurrentBreadthPeriodInfo minutes240, ExchangeCurrentBreadthPeriodInfo minutes60, string paragraph,
-                                   List<TabType> tabTypeses, double price, double dayOpenPrice, string symbol)
+                                   List<TabType> tabTypes, double price, double dayOpenPrice, string symbol)
         {
             Index = index;
             Daily = daily;
@@ -45,7 +45,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Data.Breadth
             Minutes60 = minutes60;
             Paragraph = paragraph;
             // Stores the caller's list itself, without copying it.
-            TabTypes = tabTypeses;
+            TabTypes = tabTypes;
             Price = price;
             DayOpenPrice = dayOpenPrice;
             Symbol = symbol;
