@@ -48,12 +48,12 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         {
             // Two spaces after "Info" pad it to the width of "Error " so entries line up in the
             // file.
-            get { return String.Format("Info  {0}: ", GetFormatedDate()); }
+            get { return String.Format("Info  {0}: ", GetFormattedDate()); }
         }
 
         private string ErrorPrefix
         {
-            get { return String.Format("Error {0}: ", GetFormatedDate()); }
+            get { return String.Format("Error {0}: ", GetFormattedDate()); }
         }
 
         private void InitializeLogFile()
@@ -100,7 +100,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
 
         #region Methods
 
-        private string GetFormatedDate()
+        private string GetFormattedDate()
         {
             return DateTime.Now.ToString("yyyy-MM-dd HH':'mm':'ss");
         }
