@@ -203,7 +203,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         internal static class Format
         {
             internal const String DefaultDateTimeFormat = "yyyy-MM-dd HH':'mm':'ss";
-            internal const String LogtDateTimeFormat = "yyyy-MM-dd HH'-'mm'-'ss";
+            internal const String LogDateTimeFormat = "yyyy-MM-dd HH'-'mm'-'ss";
             internal const String FullMonthTimeFormat = "MMM dd, yyyy HH:mm:ss";
             internal const String MessageTimeFormat = "MMM dd - HH:mm";
             internal const String TimeFormat = "MMM dd - HH:mm:ss";
