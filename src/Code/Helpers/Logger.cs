@@ -41,7 +41,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         {
             // Dashes replace colons in the time because colons are not allowed in Windows file
             // names, e.g. "... 2020-03-05 14-07-09.log".
-            get { return Constants.Paths.LogFilePath + " " + CreationDate.ToString("yyyy-MM-dd HH'-'mm'-'ss") + ".log"; }
+            get { return Constants.Paths.LogFilePath + " " + CreationDate.ToString(Constants.Format.LogDateTimeFormat) + ".log"; }
         }
         
         private string InfoPrefix
@@ -102,7 +102,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
 
         private string GetFormattedDate()
         {
-            return DateTime.Now.ToString("yyyy-MM-dd HH':'mm':'ss");
+            return DateTime.Now.ToString(Constants.Format.DefaultDateTimeFormat);
         }
 
         private void WriteToLog(string logEntry)
