@@ -165,7 +165,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         /// </summary>
         private void PerformAdditionalManipulations()
         {
-            List<string> strings = new List<string>();
+            List<string> categoryNames = new List<string>();
 
             foreach(DataEntry entry in DataList)
             {
@@ -204,17 +204,17 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
                 // makes group and item order alphabetical.
                 foreach (string instrumentType in entry.Categories)
                 {
-                    if (!(strings.Contains(instrumentType)))
+                    if (!(categoryNames.Contains(instrumentType)))
                     {
-                        strings.Add(instrumentType);
+                        categoryNames.Add(instrumentType);
                     }
                 }
             }
             
-            strings.Sort();
+            categoryNames.Sort();
 
             List<Category> categories = new List<Category>();
-            foreach (string instrumentType in strings)
+            foreach (string instrumentType in categoryNames)
             {
                 categories.Add(new Category(instrumentType, false, GetExchangeType(instrumentType)));
             }
