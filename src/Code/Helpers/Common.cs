@@ -927,14 +927,14 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             // Shows the folder picker modally; cancelling returns an empty string, which callers
             // must treat as no selection.
             System.Windows.Forms.DialogResult result = FBD.ShowDialog();
-            string FilePath = string.Empty;
+            string folderPath = string.Empty;
             
             if (result == System.Windows.Forms.DialogResult.OK)
             {
-                FilePath = FBD.SelectedPath;
+                folderPath = FBD.SelectedPath;
             }
 
-            return FilePath;
+            return folderPath;
         }
 
         internal static Color HexStringToColor(string hex)
