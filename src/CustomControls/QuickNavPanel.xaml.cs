@@ -74,13 +74,13 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             if (ScrollViewer.ComputedVerticalScrollBarVisibility == Visibility.Visible)
             {
                 mainWindow.PageScanner.Margin = new Thickness(0, 0, SystemParameters.VerticalScrollBarWidth, 0);
-                mainWindow.PageHeaGrid.Margin = new Thickness(0, 0, SystemParameters.VerticalScrollBarWidth, 0);
+                mainWindow.PageHeatGrid.Margin = new Thickness(0, 0, SystemParameters.VerticalScrollBarWidth, 0);
                 mainWindow.LblDisclosureText.Margin = new Thickness(0, 0, SystemParameters.VerticalScrollBarWidth, 0);
             }
             else
             {
                 mainWindow.PageScanner.Margin = new Thickness(0, 0, 0, 0);
-                mainWindow.PageHeaGrid.Margin = new Thickness(0, 0, 0, 0);
+                mainWindow.PageHeatGrid.Margin = new Thickness(0, 0, 0, 0);
                 mainWindow.LblDisclosureText.Margin = new Thickness(0, 0, 0, 0);
             }
         }

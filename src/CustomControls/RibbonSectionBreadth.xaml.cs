@@ -483,7 +483,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 				BreathRibbon240.Metrics = tempMetrics;
 				BreathRibbon60.Metrics = tempMetrics;
 
-				mainWindow.PageHeaGrid.RefreshHeatmap();
+				mainWindow.PageHeatGrid.RefreshHeatmap();
 
 				return true;
 			}

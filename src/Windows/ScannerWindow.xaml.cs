@@ -176,7 +176,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
             PageHome.Initialize(this);
             PageScanner.Initialize(this);
             PageMatrix.Initialize(this);
-            PageHeaGrid.Initialize(this);
+            PageHeatGrid.Initialize(this);
 
             NavigationHandler.NavigateHome();
 
@@ -432,7 +432,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
         {
             PageScanner.Update();
             PageMatrix.Update();
-            PageHeaGrid.Update();
+            PageHeatGrid.Update();
             HelpWindow?.SetLastUpdateTime(PageScanner.ScannerGrid.LastDataUpdate);
             DelayedUpdate();
             CheckNotifications();
@@ -452,7 +452,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
             {
                 updateCount = 0;
                 PageScanner.DelayedUpdate();
-                PageHeaGrid.UpdateHeatGrid();
+                PageHeatGrid.UpdateHeatGrid();
             }
         }
 

@@ -28,7 +28,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
         {
             this.mainWindow = mainWindow;
             this.quickNavPanel = this.mainWindow.QuickNavPanel;
-            this.pageHeatGrid = this.mainWindow.PageHeaGrid;
+            this.pageHeatGrid = this.mainWindow.PageHeatGrid;
             this.pageHome = this.mainWindow.PageHome;
             this.pageScanner = this.mainWindow.PageScanner;
             this.pageMatrix = this.mainWindow.PageMatrix;
