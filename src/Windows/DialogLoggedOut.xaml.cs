@@ -6,10 +6,10 @@ namespace DRANOVAN.Scanner.Elements.Windows
 {
 	public partial class DialogLoggedOut
 	{
-		public DialogLoggedOut(string logutOutNotify)
+		public DialogLoggedOut(string notification)
 		{
 			InitializeComponent();
-			LogoutNotification.Text = logutOutNotify;
+			LogoutNotification.Text = notification;
 			Closing += OnClosing;
 		}
 		
