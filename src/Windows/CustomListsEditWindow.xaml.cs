@@ -48,7 +48,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
         //UI manager
         private void RecalculatePanelsWidth()
         {
-            if ((LvCustomLists.View as GridView) is GridView gridView)
+            if (LvCustomLists.View is GridView gridView)
             {
                 // While the vertical scroll bar shows, the first column is 15 pixels narrower (240
                 // down to 225) to leave room for it.
