@@ -74,16 +74,16 @@ namespace DRANOVAN.Scanner.Elements.Windows
             // deletes.
             if (dialogYesNo.DialogResult != null && dialogYesNo.DialogResult.Value == true)
             {
-                var listToRemove = ((Button)sender).CommandParameter.ToString();
+                var titleToRemove = ((Button)sender).CommandParameter.ToString();
                 // Lists are matched by FilterTitle. SingleOrDefault throws if two lists share a
                 // title.
-                var listToBeRemoved = mainWindow.SettingsList.SingleOrDefault(x => x.FilterTitle == listToRemove);
+                var listToBeRemoved = mainWindow.SettingsList.SingleOrDefault(x => x.FilterTitle == titleToRemove);
                 mainWindow.SettingsList.Remove(listToBeRemoved);
                 UpdateListView();
 
                 // The quick-navigation entry is matched by the same title and is removed only if
                 // present.
-                var listToBeRemovedFromQuickNav = mainWindow.QuickNavPanel.QuickNavigationList.CustomLists.SingleOrDefault(x => x.FilterTitle == listToRemove);
+                var listToBeRemovedFromQuickNav = mainWindow.QuickNavPanel.QuickNavigationList.CustomLists.SingleOrDefault(x => x.FilterTitle == titleToRemove);
                 if (listToBeRemovedFromQuickNav != null)
                     mainWindow.QuickNavPanel.QuickNavigationList.CustomLists.Remove(listToBeRemovedFromQuickNav);
                 // Each collection is saved before the view that shows it is rebuilt.
@@ -114,8 +114,8 @@ namespace DRANOVAN.Scanner.Elements.Windows
 
         private void BtnEditInstrument_OnClick(object sender, RoutedEventArgs e)
         {
-            var listToEdit = ((Button)sender).CommandParameter.ToString();
-            var editedList = mainWindow.SettingsList.SingleOrDefault(x => x.FilterTitle == listToEdit);
+            var titleToEdit = ((Button)sender).CommandParameter.ToString();
+            var editedList = mainWindow.SettingsList.SingleOrDefault(x => x.FilterTitle == titleToEdit);
             var editWindow = new CustomListsAddWindow(mainWindow, editedList, true)
             {
                 Owner = mainWindow,
