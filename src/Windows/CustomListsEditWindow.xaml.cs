@@ -112,7 +112,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
             Close();
         }
 
-        private void BtnEditInstrument_OnClick(object sender, RoutedEventArgs e)
+        private void BtnEditList_OnClick(object sender, RoutedEventArgs e)
         {
             var titleToEdit = ((Button)sender).CommandParameter.ToString();
             var editedList = mainWindow.SettingsList.SingleOrDefault(x => x.FilterTitle == titleToEdit);
