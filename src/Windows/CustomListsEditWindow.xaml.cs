@@ -34,7 +34,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
             LvCustomLists.SelectedValuePath = "FilterTitle";
             this.ContentRendered += OnContentRendered;
             this.Closed += (sender, e) => DependencyPropertyDescriptor.FromProperty(ScrollViewer.ComputedVerticalScrollBarVisibilityProperty,
-                typeof(ScrollViewer)).RemoveValueChanged(InstrumentsView, VerticalScrollBarVisibilityChanged);
+                typeof(ScrollViewer)).RemoveValueChanged(ListsScrollViewer, VerticalScrollBarVisibilityChanged);
         }
         /// <summary>
         /// Method then updates the ui to reflect the changes to the list
@@ -52,7 +52,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
             {
                 // While the vertical scroll bar shows, the first column is 15 pixels narrower (240
                 // down to 225) to leave room for it.
-                if (InstrumentsView.ComputedVerticalScrollBarVisibility == Visibility.Visible)
+                if (ListsScrollViewer.ComputedVerticalScrollBarVisibility == Visibility.Visible)
                 {
                     gridView.Columns[0].Width = 225;
                 }
@@ -98,7 +98,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
             // ComputedVerticalScrollBarVisibility has no change event, so this descriptor hook
             // reruns the width calculation when the scroll bar appears or hides.
             DependencyPropertyDescriptor.FromProperty(ScrollViewer.ComputedVerticalScrollBarVisibilityProperty,
-                typeof(ScrollViewer)).AddValueChanged(InstrumentsView, VerticalScrollBarVisibilityChanged);
+                typeof(ScrollViewer)).AddValueChanged(ListsScrollViewer, VerticalScrollBarVisibilityChanged);
             RecalculatePanelsWidth();
         }
 
