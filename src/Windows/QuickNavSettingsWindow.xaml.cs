@@ -128,11 +128,11 @@ namespace DRANOVAN.Scanner.Elements.Windows {
             // lists are empty. With three custom lists and no dynamic lists it stays collapsed.
             if ((this.customLists != null) 
                         && (this.dynamicLists != null)) {
-                this.Instruments.Visibility = System.Windows.Visibility.Collapsed;
+                this.NoListsLbl.Visibility = System.Windows.Visibility.Collapsed;
             }
             if ((this.customLists.Count == 0) 
                         && (this.dynamicLists.Count == 0)) {
-                this.Instruments.Visibility = System.Windows.Visibility.Visible;
+                this.NoListsLbl.Visibility = System.Windows.Visibility.Visible;
             }
             // PART_EditableTextBox and PART_Popup are the standard part names in the ComboBox
             // template. FindName returns null if a custom template leaves them out.
@@ -171,7 +171,7 @@ namespace DRANOVAN.Scanner.Elements.Windows {
             this.UpdateListView();
             if (((this.customLists.Count < 1) 
                         && (this.dynamicLists.Count < 1))) {
-                this.Instruments.Visibility = System.Windows.Visibility.Visible;
+                this.NoListsLbl.Visibility = System.Windows.Visibility.Visible;
             }
         }
         
@@ -183,7 +183,7 @@ namespace DRANOVAN.Scanner.Elements.Windows {
             this.UpdateListView();
             if (((this.dynamicLists.Count < 1) 
                         && (this.customLists.Count < 1))) {
-                this.Instruments.Visibility = System.Windows.Visibility.Visible;
+                this.NoListsLbl.Visibility = System.Windows.Visibility.Visible;
             }
         }
         
@@ -194,7 +194,7 @@ namespace DRANOVAN.Scanner.Elements.Windows {
             this.UpdateListView();
             if (((this.customLists != null) 
                         && (this.dynamicLists.Count < 1))) {
-                this.Instruments.Visibility = System.Windows.Visibility.Visible;
+                this.NoListsLbl.Visibility = System.Windows.Visibility.Visible;
             }
         }
         
@@ -203,7 +203,7 @@ namespace DRANOVAN.Scanner.Elements.Windows {
             this.UpdateListView();
             if (((this.dynamicLists != null) 
                         && (this.customLists.Count < 1))) {
-                this.Instruments.Visibility = System.Windows.Visibility.Visible;
+                this.NoListsLbl.Visibility = System.Windows.Visibility.Visible;
             }
         }
         
@@ -225,7 +225,7 @@ namespace DRANOVAN.Scanner.Elements.Windows {
                     this.customLists.Add(newCustom);
                 }
                 if ((this.customLists.Count > 0)) {
-                    this.Instruments.Visibility = System.Windows.Visibility.Collapsed;
+                    this.NoListsLbl.Visibility = System.Windows.Visibility.Collapsed;
                 }
                 // Resetting the index lets the same item be picked again later. It fires this
                 // handler again with index -1, and that pass only refreshes the view.
@@ -243,7 +243,7 @@ namespace DRANOVAN.Scanner.Elements.Windows {
                             && this.dynamicLists.All(x => (x.TitleShort != newDynamic.TitleShort)))) {
                     this.dynamicLists.Add(newDynamic);
                 }
-                this.Instruments.Visibility = System.Windows.Visibility.Collapsed;
+                this.NoListsLbl.Visibility = System.Windows.Visibility.Collapsed;
                 this.CbxDynamicLists.SelectedIndex = -1;
             }
             this.UpdateListView();
