@@ -141,7 +141,7 @@ namespace DRANOVAN.Scanner.Elements.Windows {
             if ((textBox != null)) {
                 // Every keystroke reopens the drop-down and reapplies the filter, so the items
                 // narrow as the user types.
-                textBox.TextChanged += (object e, System.Windows.Controls.TextChangedEventArgs o) => {
+                textBox.TextChanged += (object source, System.Windows.Controls.TextChangedEventArgs args) => {
                     popup.IsOpen = true;
                     this.CbxLists.Items.Filter += new Predicate<object>(Filter);
                 };
