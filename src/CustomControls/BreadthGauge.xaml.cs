@@ -10,7 +10,7 @@ using DRANOVAN.Scanner.Elements.Windows;
 namespace DRANOVAN.Scanner.Elements.CustomControls
 {
     /// <summary>
-    /// Interaction logic for BreathGauge.xaml
+    /// Interaction logic for BreadthGauge.xaml
     /// </summary>
     public partial class BreadthGauge
     {
