@@ -14,7 +14,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
     /// </summary>
     public partial class BreadthGauge
     {
-        internal ExchangeCurrentBreadthData BreatData { get; set; }
+        internal ExchangeCurrentBreadthData BreadthData { get; set; }
         internal HistoricalBreadth Metrics { get; set; }
         internal string Exchange { get; set; }
         internal int ExchangeIndex { get; set; }
@@ -56,26 +56,26 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             switch (Title)
             {
                 case "Weekly":
-                    period = BreatData.Weekly;
+                    period = BreadthData.Weekly;
                     if (Metrics != null)
                         chartData = Metrics.MetricsWeeklyList.OrderBy(x => x.Date).ToList();
                     break;
 
                 case "Daily":
-                    period = BreatData.Daily;
+                    period = BreadthData.Daily;
                     if (Metrics != null)
                         chartData = Metrics.MetricsDailyList.OrderBy(x => x.Date).ToList();
                     break;
 
                 case "240":
-                    period = BreatData.Minutes240;
+                    period = BreadthData.Minutes240;
                     if (Metrics != null)
                         chartData = Metrics.Metrics240List.OrderBy(x => x.Date).ToList();
 
                     break;
 
                 case "60":
-                    period = BreatData.Minutes60;
+                    period = BreadthData.Minutes60;
                     if (Metrics != null)
                         chartData = Metrics.Metrics60List.OrderBy(x => x.Date).ToList();
                     break;
@@ -160,7 +160,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 // chartData only tells whether this timeframe has history; the window reads Metrics.
                 if (b && chartData != null && chartData.Count > 0)
                 {
-                    new ChartBreadthWindow(mainWindow, Metrics, BreatData, Title) { Owner = mainWindow }.Show();
+                    new ChartBreadthWindow(mainWindow, Metrics, BreadthData, Title) { Owner = mainWindow }.Show();
                 }
             }
         }

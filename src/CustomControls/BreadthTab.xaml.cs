@@ -97,10 +97,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 					TbxBreadthParagraph.Text = marketBreatData.Paragraph;
 					BtnBreadthParagraph.Visibility = Visibility.Visible;
 				}
-				BreadthWeekly.BreatData = marketBreatData;
-				BreadthDaily.BreatData = marketBreatData;
-				Breadth240.BreatData = marketBreatData;
-				Breadth60.BreatData = marketBreatData;
+				BreadthWeekly.BreadthData = marketBreatData;
+				BreadthDaily.BreadthData = marketBreatData;
+				Breadth240.BreadthData = marketBreatData;
+				Breadth60.BreadthData = marketBreatData;
 
 				// Metrics are assigned only when found, so a gauge keeps whatever metrics it
 				// already held when this exchange has none.
@@ -117,7 +117,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 				Breadth240.Exchange = marketBreatData.Title;
 				Breadth60.Exchange = marketBreatData.Title;
 
-				// InitGauge runs last, after BreatData, Metrics and Exchange have been assigned.
+				// InitGauge runs last, after BreadthData, Metrics and Exchange have been assigned.
 				BreadthWeekly.InitGauge();
 				BreadthDaily.InitGauge();
 				Breadth240.InitGauge();

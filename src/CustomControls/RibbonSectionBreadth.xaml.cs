@@ -368,10 +368,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 						BtnBreadthParagraph.Visibility = Visibility.Visible;
 					}
 
-					BreathRibbonWeekly.BreatData = data;
-					BreathRibbonDaily.BreatData = data;
-					BreathRibbon240.BreatData = data;
-					BreathRibbon60.BreatData = data;
+					BreathRibbonWeekly.BreadthData = data;
+					BreathRibbonDaily.BreadthData = data;
+					BreathRibbon240.BreadthData = data;
+					BreathRibbon60.BreadthData = data;
 
 					// When no historical metrics exist yet, the gauges keep the Metrics they
 					// already had.
