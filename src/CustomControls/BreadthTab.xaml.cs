@@ -37,7 +37,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 			TbxBreadthParagraph.Text = string.Empty;
 			BtnBreadthParagraph.Visibility = Visibility.Hidden;
 
-			// This is only the initial popup content. SetBreathValues overwrites it when live
+			// This is only the initial popup content. SetBreadthValues overwrites it when live
 			// breadth data exists for the index.
 			if (!string.IsNullOrEmpty(Info.BreadthData.Paragraph))
 			{
@@ -47,10 +47,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 			}
 			DataContext = Info;
 
-			SetBreathValues(Info.BreadthData.Index);
+			SetBreadthValues(Info.BreadthData.Index);
 		}
 
-		private void SetBreathValues(int index)
+		private void SetBreadthValues(int index)
 		{
 			ImgUp.Visibility = Visibility.Hidden;
 			ImgDown.Visibility = Visibility.Hidden;
@@ -370,7 +370,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 		}
 
 		/// <summary>
-		/// The gauges are zeroed first so that SetBreathValues redraws them from the current
+		/// The gauges are zeroed first so that SetBreadthValues redraws them from the current
 		/// provider data.
 		/// </summary>
 		internal void ResetGauges()
@@ -379,7 +379,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 			BreadthDaily.ResetGaugeTo0();
 			Breadth240.ResetGaugeTo0();
 			Breadth60.ResetGaugeTo0();
-			SetBreathValues(Info.BreadthData.Index);
+			SetBreadthValues(Info.BreadthData.Index);
 		}
 
 		internal void ResetColor()
@@ -412,7 +412,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 			if (!isGaugeClicked)
 			{
 				mainWindow.PageScanner.Ribbon.SectionBreadth.CbxMetrics.SelectedValue = Info.BreadthData.Index;
-				mainWindow.PageScanner.Ribbon.SectionBreadth.SetBreathValues(Info.BreadthData.Index);
+				mainWindow.PageScanner.Ribbon.SectionBreadth.SetBreadthValues(Info.BreadthData.Index);
 				// The scanner filters are replaced rather than edited, leaving this exchange's
 				// title as the only category filter. The ribbon selection is set first so that it
 				// matches.

@@ -34,7 +34,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
 		/// <summary>
 		/// Resets the gauges and shows the loading tooltips before any data is chosen. Setting
-		/// SelectedValue to 0 afterwards raises SelectionChanged, which calls SetBreathValues(0)
+		/// SelectedValue to 0 afterwards raises SelectionChanged, which calls SetBreadthValues(0)
 		/// again with the list in place.
 		/// </summary>
 		internal void Initialize (ScannerWindow mainWindow)
@@ -51,11 +51,11 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
 			if (CbxMetrics.SelectedValue == null)
 			{
-				SetBreathValues(-1);
+				SetBreadthValues(-1);
 			}
 			else
 			{
-				SetBreathValues((int)CbxMetrics.SelectedValue);
+				SetBreadthValues((int)CbxMetrics.SelectedValue);
 			}
 
 			BreathRibbonWeekly.Border.ToolTip = @"Still retrieving historical data... Please wait...";
@@ -85,9 +85,9 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 			}
 
 			if (CbxMetrics.SelectedValue != null)
-				SetBreathValues((int)CbxMetrics.SelectedValue);
+				SetBreadthValues((int)CbxMetrics.SelectedValue);
 			else
-				SetBreathValues(0);
+				SetBreadthValues(0);
 		}
 
 		/// <summary>
@@ -329,7 +329,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 		/// labels and cells unchanged. SetMainWindow is called before InitGauge so each gauge has
 		/// its window before it initialises.
 		/// </summary>
-		internal void SetBreathValues(int index)
+		internal void SetBreadthValues(int index)
 		{
 			if (MarketBreath != null)
 			{
@@ -499,7 +499,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
 			if (cbx != null)
 				if (cbx.SelectedValue != null)
-					SetBreathValues((int)cbx.SelectedValue);
+					SetBreadthValues((int)cbx.SelectedValue);
 		}
 
 		/// <summary>

@@ -57,7 +57,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             // SelectedIndex must be set first so that SelectedValue refers to the first metric.
             // The cast on the next line needs a non-null integer value there.
             this.pageMatrix.Ribbon.SectionBreadth.CbxMetrics.SelectedIndex = 0;
-            this.pageMatrix.Ribbon.SectionBreadth.SetBreathValues((int)pageMatrix.Ribbon.SectionBreadth.CbxMetrics.SelectedValue);
+            this.pageMatrix.Ribbon.SectionBreadth.SetBreadthValues((int)pageMatrix.Ribbon.SectionBreadth.CbxMetrics.SelectedValue);
 
             // Saved trades start from fresh conditions built with the true flag rather than the
             // stored matrix filters, so matrix filter edits do not carry over here.
@@ -93,7 +93,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             // Resetting to the first metric before reading SelectedValue keeps the cast below from
             // seeing a null or stale selection.
             this.pageMatrix.Ribbon.SectionBreadth.CbxMetrics.SelectedIndex = 0;
-            this.pageMatrix.Ribbon.SectionBreadth.SetBreathValues((int)pageMatrix.Ribbon.SectionBreadth.CbxMetrics.SelectedValue);
+            this.pageMatrix.Ribbon.SectionBreadth.SetBreadthValues((int)pageMatrix.Ribbon.SectionBreadth.CbxMetrics.SelectedValue);
 
             // The matrix restores its stored filters. The current conditions are passed as the
             // second argument.
@@ -130,7 +130,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Helpers
             // Resetting to the first metric before reading SelectedValue keeps the cast below from
             // seeing a null or stale selection.
             this.pageScanner.Ribbon.SectionBreadth.CbxMetrics.SelectedIndex = 0;
-            this.pageScanner.Ribbon.SectionBreadth.SetBreathValues((int)pageScanner.Ribbon.SectionBreadth.CbxMetrics.SelectedValue);
+            this.pageScanner.Ribbon.SectionBreadth.SetBreadthValues((int)pageScanner.Ribbon.SectionBreadth.CbxMetrics.SelectedValue);
 
             this.pageScanner.FilterConditions = ConfigFileService.TryReadConfig("scannerfilters", this.pageScanner.FilterConditions);
             // Saved scanner filters are loaded, but instrument filters are always dropped, so the
