@@ -71,10 +71,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 		}
 
 		internal void UpdateBreadthTooltips() {
-			this.Ribbon.SectionBreadth.BreathRibbonWeekly.Border.ToolTip = "Click to display DRANOVAN Breadth chart";
-			this.Ribbon.SectionBreadth.BreathRibbonDaily.Border.ToolTip = "Click to display DRANOVAN Breadth chart";
-			this.Ribbon.SectionBreadth.BreathRibbon240.Border.ToolTip = "Click to display DRANOVAN Breadth chart";
-			this.Ribbon.SectionBreadth.BreathRibbon60.Border.ToolTip = "Click to display DRANOVAN Breadth chart";
+			this.Ribbon.SectionBreadth.BreadthRibbonWeekly.Border.ToolTip = "Click to display DRANOVAN Breadth chart";
+			this.Ribbon.SectionBreadth.BreadthRibbonDaily.Border.ToolTip = "Click to display DRANOVAN Breadth chart";
+			this.Ribbon.SectionBreadth.BreadthRibbon240.Border.ToolTip = "Click to display DRANOVAN Breadth chart";
+			this.Ribbon.SectionBreadth.BreadthRibbon60.Border.ToolTip = "Click to display DRANOVAN Breadth chart";
 		}
 
 		/// <summary>

@@ -44,10 +44,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 			MarketBreath = this.mainWindow.DataProvider.MarketBreadth;
 			ExchangeMetrics = this.mainWindow.DataProvider.ExchangeMetrics;
 
-			BreathRibbonWeekly.ResetGaugeTo0();
-			BreathRibbonDaily.ResetGaugeTo0();
-			BreathRibbon240.ResetGaugeTo0();
-			BreathRibbon60.ResetGaugeTo0();
+			BreadthRibbonWeekly.ResetGaugeTo0();
+			BreadthRibbonDaily.ResetGaugeTo0();
+			BreadthRibbon240.ResetGaugeTo0();
+			BreadthRibbon60.ResetGaugeTo0();
 
 			if (CbxMetrics.SelectedValue == null)
 			{
@@ -58,10 +58,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 				SetBreadthValues((int)CbxMetrics.SelectedValue);
 			}
 
-			BreathRibbonWeekly.Border.ToolTip = @"Still retrieving historical data... Please wait...";
-			BreathRibbonDaily.Border.ToolTip = @"Still retrieving historical data... Please wait...";
-			BreathRibbon240.Border.ToolTip = @"Still retrieving historical data... Please wait...";
-			BreathRibbon60.Border.ToolTip = @"Still retrieving historical data... Please wait...";
+			BreadthRibbonWeekly.Border.ToolTip = @"Still retrieving historical data... Please wait...";
+			BreadthRibbonDaily.Border.ToolTip = @"Still retrieving historical data... Please wait...";
+			BreadthRibbon240.Border.ToolTip = @"Still retrieving historical data... Please wait...";
+			BreadthRibbon60.Border.ToolTip = @"Still retrieving historical data... Please wait...";
 
 			if (MarketBreath != null)
 			{
@@ -333,15 +333,15 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 		{
 			if (MarketBreath != null)
 			{
-				BreathRibbonWeekly.SetMainWindow(mainWindow);
-				BreathRibbonDaily.SetMainWindow(mainWindow);
-				BreathRibbon240.SetMainWindow(mainWindow);
-				BreathRibbon60.SetMainWindow(mainWindow);
+				BreadthRibbonWeekly.SetMainWindow(mainWindow);
+				BreadthRibbonDaily.SetMainWindow(mainWindow);
+				BreadthRibbon240.SetMainWindow(mainWindow);
+				BreadthRibbon60.SetMainWindow(mainWindow);
 
-				BreathRibbonWeekly.ExchangeIndex = index;
-				BreathRibbonDaily.ExchangeIndex = index;
-				BreathRibbon240.ExchangeIndex = index;
-				BreathRibbon60.ExchangeIndex = index;
+				BreadthRibbonWeekly.ExchangeIndex = index;
+				BreadthRibbonDaily.ExchangeIndex = index;
+				BreadthRibbon240.ExchangeIndex = index;
+				BreadthRibbon60.ExchangeIndex = index;
 
 				var data = MarketBreath.SingleOrDefault(x => x.Index == index);
 				HistoricalBreadth tmpMetrics = null;
@@ -368,30 +368,30 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 						BtnBreadthParagraph.Visibility = Visibility.Visible;
 					}
 
-					BreathRibbonWeekly.BreadthData = data;
-					BreathRibbonDaily.BreadthData = data;
-					BreathRibbon240.BreadthData = data;
-					BreathRibbon60.BreadthData = data;
+					BreadthRibbonWeekly.BreadthData = data;
+					BreadthRibbonDaily.BreadthData = data;
+					BreadthRibbon240.BreadthData = data;
+					BreadthRibbon60.BreadthData = data;
 
 					// When no historical metrics exist yet, the gauges keep the Metrics they
 					// already had.
 					if (tmpMetrics != null)
 					{
-						BreathRibbonWeekly.Metrics = tmpMetrics;
-						BreathRibbonDaily.Metrics = tmpMetrics;
-						BreathRibbon240.Metrics = tmpMetrics;
-						BreathRibbon60.Metrics = tmpMetrics;
+						BreadthRibbonWeekly.Metrics = tmpMetrics;
+						BreadthRibbonDaily.Metrics = tmpMetrics;
+						BreadthRibbon240.Metrics = tmpMetrics;
+						BreadthRibbon60.Metrics = tmpMetrics;
 					}
 
-					BreathRibbonWeekly.Exchange = data.Title;
-					BreathRibbonDaily.Exchange = data.Title;
-					BreathRibbon240.Exchange = data.Title;
-					BreathRibbon60.Exchange = data.Title;
+					BreadthRibbonWeekly.Exchange = data.Title;
+					BreadthRibbonDaily.Exchange = data.Title;
+					BreadthRibbon240.Exchange = data.Title;
+					BreadthRibbon60.Exchange = data.Title;
 
-					BreathRibbonWeekly.InitGauge();
-					BreathRibbonDaily.InitGauge();
-					BreathRibbon240.InitGauge();
-					BreathRibbon60.InitGauge();
+					BreadthRibbonWeekly.InitGauge();
+					BreadthRibbonDaily.InitGauge();
+					BreadthRibbon240.InitGauge();
+					BreadthRibbon60.InitGauge();
 
 					SetCellValues(data);
 				}
@@ -478,10 +478,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 					ExchangeMetrics.SingleOrDefault(x =>
 						x.ExchangeIndex == (int)CbxMetrics.SelectedValue);
 
-				BreathRibbonWeekly.Metrics = tempMetrics;
-				BreathRibbonDaily.Metrics = tempMetrics;
-				BreathRibbon240.Metrics = tempMetrics;
-				BreathRibbon60.Metrics = tempMetrics;
+				BreadthRibbonWeekly.Metrics = tempMetrics;
+				BreadthRibbonDaily.Metrics = tempMetrics;
+				BreadthRibbon240.Metrics = tempMetrics;
+				BreadthRibbon60.Metrics = tempMetrics;
 
 				mainWindow.PageHeatGrid.RefreshHeatmap();
 
@@ -562,7 +562,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 			e.Handled = true;
 		}
 
-		private void BreathRibbonWeekly_Loaded(object sender, RoutedEventArgs e)
+		private void BreadthRibbonWeekly_Loaded(object sender, RoutedEventArgs e)
 		{
 
 		}
