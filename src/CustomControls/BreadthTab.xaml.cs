@@ -80,42 +80,42 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
 			// SingleOrDefault throws if more than one entry shares this index. With no entry, the
 			// gauges keep their previous data and are not re-initialised.
-			var marketBreatData = this.mainWindow.DataProvider.MarketBreadth.SingleOrDefault(x => x.Index == index);
-			var historicalBreath = mainWindow.DataProvider.ExchangeMetrics?.SingleOrDefault(x => x.ExchangeIndex == index);
+			var marketBreadthData = this.mainWindow.DataProvider.MarketBreadth.SingleOrDefault(x => x.Index == index);
+			var historicalBreadth = mainWindow.DataProvider.ExchangeMetrics?.SingleOrDefault(x => x.ExchangeIndex == index);
 
 			// Live market data replaces the popup text set in the constructor from BreadthData. An
 			// entry with an empty paragraph hides the help button again.
-			if (marketBreatData != null)
+			if (marketBreadthData != null)
 			{
 				LblBreadthTitle.Content = string.Empty;
 				TbxBreadthParagraph.Text = string.Empty;
 				BtnBreadthParagraph.Visibility = Visibility.Hidden;
 
-				if (!string.IsNullOrEmpty(marketBreatData.Paragraph))
+				if (!string.IsNullOrEmpty(marketBreadthData.Paragraph))
 				{
-					LblBreadthTitle.Content = marketBreatData.Title;
-					TbxBreadthParagraph.Text = marketBreatData.Paragraph;
+					LblBreadthTitle.Content = marketBreadthData.Title;
+					TbxBreadthParagraph.Text = marketBreadthData.Paragraph;
 					BtnBreadthParagraph.Visibility = Visibility.Visible;
 				}
-				BreadthWeekly.BreadthData = marketBreatData;
-				BreadthDaily.BreadthData = marketBreatData;
-				Breadth240.BreadthData = marketBreatData;
-				Breadth60.BreadthData = marketBreatData;
+				BreadthWeekly.BreadthData = marketBreadthData;
+				BreadthDaily.BreadthData = marketBreadthData;
+				Breadth240.BreadthData = marketBreadthData;
+				Breadth60.BreadthData = marketBreadthData;
 
 				// Metrics are assigned only when found, so a gauge keeps whatever metrics it
 				// already held when this exchange has none.
-				if (historicalBreath != null)
+				if (historicalBreadth != null)
 				{
-					BreadthWeekly.Metrics = historicalBreath;
-					BreadthDaily.Metrics = historicalBreath;
-					Breadth240.Metrics = historicalBreath;
-					Breadth60.Metrics = historicalBreath;
+					BreadthWeekly.Metrics = historicalBreadth;
+					BreadthDaily.Metrics = historicalBreadth;
+					Breadth240.Metrics = historicalBreadth;
+					Breadth60.Metrics = historicalBreadth;
 				}
 
-				BreadthWeekly.Exchange = marketBreatData.Title;
-				BreadthDaily.Exchange = marketBreatData.Title;
-				Breadth240.Exchange = marketBreatData.Title;
-				Breadth60.Exchange = marketBreatData.Title;
+				BreadthWeekly.Exchange = marketBreadthData.Title;
+				BreadthDaily.Exchange = marketBreadthData.Title;
+				Breadth240.Exchange = marketBreadthData.Title;
+				Breadth60.Exchange = marketBreadthData.Title;
 
 				// InitGauge runs last, after BreadthData, Metrics and Exchange have been assigned.
 				BreadthWeekly.InitGauge();
