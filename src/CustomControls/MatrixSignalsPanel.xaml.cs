@@ -23,14 +23,14 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             BtnBreakouts.TradeSignal = TradeSignals.BreakOut;
             BtnBreakdowns.TradeSignal = TradeSignals.BreakDown;
             BtnUptrendReversals.TradeSignal = TradeSignals.UpTrendReversals;
-            BtnUptrendSuppport.TradeSignal = TradeSignals.UpTrendSupport;
+            BtnUptrendSupport.TradeSignal = TradeSignals.UpTrendSupport;
             BtnDowntrendResistance.TradeSignal = TradeSignals.DownTrendResistance;
             BtnDowntrendReversals.TradeSignal = TradeSignals.DownTrendReversals;
 
             BtnBreakouts.LblTitle.FontSize = 7;
             BtnBreakdowns.LblTitle.FontSize = 7;
             BtnUptrendReversals.LblTitle.FontSize = 7;
-            BtnUptrendSuppport.LblTitle.FontSize = 7;
+            BtnUptrendSupport.LblTitle.FontSize = 7;
             BtnDowntrendResistance.LblTitle.FontSize = 7;
             BtnDowntrendReversals.LblTitle.FontSize = 7;
         }
@@ -87,7 +87,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             BtnBreakouts.Resources["BorderColor"] = new System.Windows.Media.SolidColorBrush(Colors.SortButtonInactiveBorder);
             BtnBreakdowns.Resources["BorderColor"] = new System.Windows.Media.SolidColorBrush(Colors.SortButtonInactiveBorder);
             BtnUptrendReversals.Resources["BorderColor"] = new System.Windows.Media.SolidColorBrush(Colors.SortButtonInactiveBorder);
-            BtnUptrendSuppport.Resources["BorderColor"] = new System.Windows.Media.SolidColorBrush(Colors.SortButtonInactiveBorder);
+            BtnUptrendSupport.Resources["BorderColor"] = new System.Windows.Media.SolidColorBrush(Colors.SortButtonInactiveBorder);
             BtnDowntrendResistance.Resources["BorderColor"] = new System.Windows.Media.SolidColorBrush(Colors.SortButtonInactiveBorder);
             BtnDowntrendReversals.Resources["BorderColor"] = new System.Windows.Media.SolidColorBrush(Colors.SortButtonInactiveBorder);
 
@@ -107,7 +107,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                         BtnUptrendReversals.Resources["BorderColor"] = new System.Windows.Media.SolidColorBrush(Colors.SortButtonActiveBorder);
                         break;
                     case TradeSignals.UpTrendSupport:
-                        BtnUptrendSuppport.Resources["BorderColor"] = new System.Windows.Media.SolidColorBrush(Colors.SortButtonActiveBorder);
+                        BtnUptrendSupport.Resources["BorderColor"] = new System.Windows.Media.SolidColorBrush(Colors.SortButtonActiveBorder);
                         break;
                     case TradeSignals.DownTrendResistance:
                         BtnDowntrendResistance.Resources["BorderColor"] = new System.Windows.Media.SolidColorBrush(Colors.SortButtonActiveBorder);

@@ -285,7 +285,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 PanelSignalSettings.BtnBreakouts.Visibility = Visibility.Collapsed;
                 PanelSignalSettings.BtnBreakdowns.Visibility = Visibility.Collapsed;
                 PanelSignalSettings.BtnUptrendReversals.Visibility = Visibility.Collapsed;
-                PanelSignalSettings.BtnUptrendSuppport.Visibility = Visibility.Collapsed;
+                PanelSignalSettings.BtnUptrendSupport.Visibility = Visibility.Collapsed;
                 PanelSignalSettings.BtnDowntrendResistance.Visibility = Visibility.Collapsed;
                 PanelSignalSettings.BtnDowntrendReversals.Visibility = Visibility.Collapsed;
             }
@@ -300,7 +300,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                     PanelSignalSettings.BtnBreakouts.Visibility = Visibility.Visible;
                     PanelSignalSettings.BtnBreakdowns.Visibility = Visibility.Collapsed;
                     PanelSignalSettings.BtnUptrendReversals.Visibility = Visibility.Collapsed;
-                    PanelSignalSettings.BtnUptrendSuppport.Visibility = Visibility.Visible;
+                    PanelSignalSettings.BtnUptrendSupport.Visibility = Visibility.Visible;
                     PanelSignalSettings.BtnDowntrendResistance.Visibility = Visibility.Collapsed;
                     PanelSignalSettings.BtnDowntrendReversals.Visibility = Visibility.Visible;
                 }
@@ -312,7 +312,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                     PanelSignalSettings.BtnBreakouts.Visibility = Visibility.Collapsed;
                     PanelSignalSettings.BtnBreakdowns.Visibility = Visibility.Visible;
                     PanelSignalSettings.BtnUptrendReversals.Visibility = Visibility.Visible;
-                    PanelSignalSettings.BtnUptrendSuppport.Visibility = Visibility.Collapsed;
+                    PanelSignalSettings.BtnUptrendSupport.Visibility = Visibility.Collapsed;
                     PanelSignalSettings.BtnDowntrendResistance.Visibility = Visibility.Visible;
                     PanelSignalSettings.BtnDowntrendReversals.Visibility = Visibility.Collapsed;
                 }
@@ -324,7 +324,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 PanelSignalSettings.BtnBreakouts.Visibility = Visibility.Visible;
                 PanelSignalSettings.BtnBreakdowns.Visibility = Visibility.Visible;
                 PanelSignalSettings.BtnUptrendReversals.Visibility = Visibility.Visible;
-                PanelSignalSettings.BtnUptrendSuppport.Visibility = Visibility.Visible;
+                PanelSignalSettings.BtnUptrendSupport.Visibility = Visibility.Visible;
                 PanelSignalSettings.BtnDowntrendResistance.Visibility = Visibility.Visible;
                 PanelSignalSettings.BtnDowntrendReversals.Visibility = Visibility.Visible;
             }
