@@ -332,7 +332,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             pageScanner.ScannerGrid.ResetGrid();
         }
 
-        private void CkbCategry_OnChecked(object sender, RoutedEventArgs e)
+        private void CkbCategory_OnChecked(object sender, RoutedEventArgs e)
         {
             var checkbox = sender as CheckBox;
 

@@ -243,7 +243,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             this.CbxCategories.Text = "Instruments";  
         }
         
-        private void CkbCategry_OnChecked(object sender, RoutedEventArgs e)
+        private void CkbCategory_OnChecked(object sender, RoutedEventArgs e)
         {
             var CbxCategry = sender as CheckBox;
             // A null IsChecked is the three-state middle value and changes no filter; the settings
