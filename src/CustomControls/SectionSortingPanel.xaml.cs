@@ -245,18 +245,18 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
         
         private void CkbCategory_OnChecked(object sender, RoutedEventArgs e)
         {
-            var CbxCategry = sender as CheckBox;
+            var checkbox = sender as CheckBox;
             // A null IsChecked is the three-state middle value and changes no filter; the settings
             // copy below still runs.
-            if (CbxCategry.IsChecked != null && !isResetingSettings)
+            if (checkbox.IsChecked != null && !isResetingSettings)
             {
-                if ((bool)CbxCategry.IsChecked)
+                if ((bool)checkbox.IsChecked)
                 {
-                    AddFilterCategory(CbxCategry.Tag.ToString());
+                    AddFilterCategory(checkbox.Tag.ToString());
                 }
                 else
                 {
-                    RemoveFilterCategory(CbxCategry.Tag.ToString());
+                    RemoveFilterCategory(checkbox.Tag.ToString());
                 }
 
                 // Both filter files are written whichever panel changed, but only while the
@@ -302,15 +302,15 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
         private void CkbColumns_OnChecked(object sender, RoutedEventArgs e)
         {
-            var CbxColumns = sender as CheckBox;
-            if (CbxColumns.IsChecked != null && !isResetingSettings)
+            var checkbox = sender as CheckBox;
+            if (checkbox.IsChecked != null && !isResetingSettings)
             {
                 // The Tag holds the grid column index as text; a non-numeric Tag throws here.
-                var index = int.Parse(CbxColumns.Tag.ToString());
+                var index = int.Parse(checkbox.Tag.ToString());
 
                 if (IsMatrixPanel)
                 {
-                    if ((bool)CbxColumns.IsChecked)
+                    if ((bool)checkbox.IsChecked)
                     {
                         // The binding also raises Checked when the drop-down first opens, so an
                         // index is added only when the list lacks it.
@@ -324,7 +324,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 }
                 else
                 {
-                    if ((bool)CbxColumns.IsChecked)
+                    if ((bool)checkbox.IsChecked)
                     {
                         if (!pageScanner.ColumnsList.Contains(index))
                             pageScanner.ColumnsList.Add(index);
@@ -335,7 +335,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                     }
                 }
 
-                HideShowColumn(((bool)CbxColumns.IsChecked), index);
+                HideShowColumn(((bool)checkbox.IsChecked), index);
                 Common.SaveColumns(pageScanner.ColumnsList);
                 Common.SaveColumnsMatrix(pageMatrix.ColumnsList);
             }
