@@ -100,32 +100,32 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             gauge.BelowOptimalRangeEndValue = boxBelowPercent;
 
             double percent;
-            double diffrance;
+            double needleValue;
             double minX;
-            string text;
+            string dialText;
             // A tie counts as advancing and shows a non-negative value.
             if (period.Above >= period.Below)
             {
                 percent = period.AbovePercent - period.BelowPercent;
                 minX = aboveStartValue;
                 xRange = boxAbovePercent - aboveStartValue;
-                text = Math.Round(percent, 2).ToString();
+                dialText = Math.Round(percent, 2).ToString();
             }
             else
             {
                 percent = period.BelowPercent - period.AbovePercent;
                 minX = belowStartValue;
                 xRange = boxBelowPercent - belowStartValue;
-                text = (Math.Round(percent * (-1), 2)).ToString();
+                dialText = (Math.Round(percent * (-1), 2)).ToString();
             }
 
             // The needle moves from the optimal-range edge toward the matching box by the net
             // percentage. Above: 50 + (90-50)*20/100 = 58. Below, xRange is negative, so the
             // needle moves down from belowStartValue.
-            diffrance = xRange * percent / 100;
-            diffrance = diffrance + minX;
-            GaugeValue.Value = diffrance;
-            gauge.DialText = text + " %";
+            needleValue = xRange * percent / 100;
+            needleValue = needleValue + minX;
+            GaugeValue.Value = needleValue;
+            gauge.DialText = dialText + " %";
 
             gauge.UpdateLayout();
         }
@@ -141,14 +141,14 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             // Only a single left click opens the chart.
             if (e.ClickCount < 2 && e.LeftButton == MouseButtonState.Pressed)
             {
-                bool b = true;
+                bool historyLoaded = true;
                 if (Metrics == null)
                 {
-                    b = mainWindow.PageScanner.Ribbon.SectionBreadth.PopulateGaugesHistoricalData();
+                    historyLoaded = mainWindow.PageScanner.Ribbon.SectionBreadth.PopulateGaugesHistoricalData();
 
                     // That fills only the scanner ribbon's gauges, so this gauge takes its own
                     // exchange's history.
-                    if (b)
+                    if (historyLoaded)
                         Metrics = mainWindow.DataProvider.ExchangeMetrics.SingleOrDefault(x => x.ExchangeIndex == ExchangeIndex);
                 }
 
@@ -158,7 +158,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                     InitGauge();
 
                 // chartData only tells whether this timeframe has history; the window reads Metrics.
-                if (b && chartData != null && chartData.Count > 0)
+                if (historyLoaded && chartData != null && chartData.Count > 0)
                 {
                     new ChartBreadthWindow(mainWindow, Metrics, BreadthData, Title) { Owner = mainWindow }.Show();
                 }
