@@ -205,13 +205,13 @@ namespace DRANOVAN.Scanner.Elements.CustomControls {
 					string unpackDirectory = Constants.Paths.SettingsFileFolder;
 
 					using(var zip = Ionic.Zip.ZipFile.Read(zipToUnpack)) {
-						foreach(var e1 in zip) {
+						foreach(var entry in zip) {
 							// here, we extract each entry that resolves to a location inside the settings folder
-							if(!IsInsideFolder(unpackDirectory, e1.FileName)) {
-								log.Warn(string.Format("Skipped archive entry outside settings folder: {0}", e1.FileName));
+							if(!IsInsideFolder(unpackDirectory, entry.FileName)) {
+								log.Warn(string.Format("Skipped archive entry outside settings folder: {0}", entry.FileName));
 								continue;
 							}
-							e1.Extract(unpackDirectory, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
+							entry.Extract(unpackDirectory, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
 						}
 					}
 					// Preferences are reloaded only after every entry is extracted. If extraction
