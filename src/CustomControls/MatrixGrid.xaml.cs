@@ -141,7 +141,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 cvs.Source = DataList;
             }
 
-            InitiControls();
+            InitializeControls();
         }
 
         /// <summary>
@@ -162,14 +162,14 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 cvs.Source     = DataList;
             }
 
-            InitiControls();   
+            InitializeControls();   
         }
 
         /// <summary>
         /// FilterGrid runs first so DataList is sorted before the charts pick an active item.
         /// isInitializing is cleared only after the worker exists, and before the first chart load.
         /// </summary>
-        private void InitiControls()
+        private void InitializeControls()
         {
             FilterGrid();
 
@@ -990,7 +990,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
         internal void UpdateChartInfo(bool resetZoom = false)
         {
-            // Chart reloads are ignored until InitiControls has created the worker and set the
+            // Chart reloads are ignored until InitializeControls has created the worker and set the
             // default timeframe. Before that point PriceChartWorker may still be null.
             if (!isInitializing)
             {
