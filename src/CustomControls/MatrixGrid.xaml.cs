@@ -349,8 +349,8 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             {
                 if (entry.TradeSignal != TradeSignals.NONE)
                 {
-                    var item = DataList.Any(x => x.Symbol == entry.Symbol && x.TradeSignal == entry.TradeSignal);
-                    if (!item)
+                    var exists = DataList.Any(x => x.Symbol == entry.Symbol && x.TradeSignal == entry.TradeSignal);
+                    if (!exists)
                         entry.IsNewSignal = true;
                 }
             }
@@ -605,18 +605,18 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
         internal bool FilterSide(DataEntry entry)
         {
-            var signals = pageMatrix.FilterConditions.SortingConditions.MatrixSides;
+            var sides = pageMatrix.FilterConditions.SortingConditions.MatrixSides;
 
-            bool signalAccepted = false;
+            bool sideAccepted = false;
 
             // The entry is accepted if its side matches any selected side. An empty selection
             // rejects every entry.
-            foreach (TradeSides side in signals)
+            foreach (TradeSides side in sides)
             {
-                signalAccepted = signalAccepted || SortSide(entry, side);
+                sideAccepted = sideAccepted || SortSide(entry, side);
             }
 
-            return signalAccepted;
+            return sideAccepted;
         }
 
         internal bool FilterRR(DataEntry entry)
