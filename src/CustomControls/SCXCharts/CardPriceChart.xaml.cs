@@ -217,16 +217,16 @@ namespace DRANOVAN.Scanner.Elements.CustomControls.SCXCharts
             #endregion
         }
         /// <summary>
-        /// Same as the up button with a different character; the variable name is shared with it.
+        /// Same as the up button with a different character.
         /// </summary>
-        private void BtDown_OnClick(object sender, RoutedEventArgs e) // кнопка для стрелочки вниз
+        private void BtnDown_OnClick(object sender, RoutedEventArgs e) // кнопка для стрелочки вниз
         {
             #region Wingding symbol
 
             var fontName = "Wingdings";
             var fontFamily = new FontFamily(fontName);
-            var arrowUp = 'ê';
-            var args = new object[] { new String(arrowUp, 1) };
+            var arrowDown = 'ê';
+            var args = new object[] { new String(arrowDown, 1) };
 
             var studyText = SCXPriceChart.InitializePaintingObject(LineStudy.StudyTypeEnum.StaticText, args) as StaticText;
             studyText.SetArgs(args);
