@@ -444,7 +444,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 			window.Show();
 		}
 
-		private void BtnChart_OnClickClick(object sender, RoutedEventArgs e)
+		private void BtnChart_OnClick(object sender, RoutedEventArgs e)
 		{
 			// SingleOrDefault yields null when the symbol is not in DataList and throws if the
 			// symbol appears twice. A null is passed straight to the window.
