@@ -165,10 +165,10 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
         {
             // Columns 2 to 5 are the timeframe columns: Weekly, Daily, 240 and 60, matching the
             // indexes in CkbTimeframe_OnChecked. All of them start hidden.
-            HideShowColumn(false, 2);
-            HideShowColumn(false, 3);
-            HideShowColumn(false, 4);
-            HideShowColumn(false, 5);
+            HideShowColumn(false, Constants.Columns.IndexWeekly);
+            HideShowColumn(false, Constants.Columns.IndexDaily);
+            HideShowColumn(false, Constants.Columns.Index240);
+            HideShowColumn(false, Constants.Columns.Index60);
 
             List<CheckComboBoxItem> columns = Common.GetScannerColumnsList();
 
@@ -399,16 +399,16 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
                 switch (timeframe)
                 {
                     case Timeframes.Weekly:
-                        columnIndex = 2;
+                        columnIndex = Constants.Columns.IndexWeekly;
                         break;
                     case Timeframes.Daily:
-                        columnIndex = 3;
+                        columnIndex = Constants.Columns.IndexDaily;
                         break;
                     case Timeframes.Minutes240:
-                        columnIndex = 4;
+                        columnIndex = Constants.Columns.Index240;
                         break;
                     case Timeframes.Minutes60:
-                        columnIndex = 5;
+                        columnIndex = Constants.Columns.Index60;
                         break;
                     default:
                         break;
