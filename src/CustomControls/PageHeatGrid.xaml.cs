@@ -320,7 +320,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             IndicesTabs.Clear();
             EtfTabs.Clear();
 
-            foreach (var tab in this.mainWindow.PageScanner.Ribbon.SectionBreadth.MarketBreath)
+            foreach (var tab in this.mainWindow.PageScanner.Ribbon.SectionBreadth.MarketBreadth)
             {
 
                 // Do not traverse linked tabs, add them only when they are Indicies & ETFs

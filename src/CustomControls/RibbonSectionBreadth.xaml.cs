@@ -22,7 +22,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
 		private ScannerWindow mainWindow;
 
-		internal List<ExchangeCurrentBreadthData> MarketBreath { get; private set; }
+		internal List<ExchangeCurrentBreadthData> MarketBreadth { get; private set; }
 		public List<HistoricalBreadth> ExchangeMetrics { get; private set; }
 
 		internal string ExchangeSymbol { get; set; }
@@ -41,7 +41,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 		{
 			this.mainWindow = mainWindow;
 
-			MarketBreath = this.mainWindow.DataProvider.MarketBreadth;
+			MarketBreadth = this.mainWindow.DataProvider.MarketBreadth;
 			ExchangeMetrics = this.mainWindow.DataProvider.ExchangeMetrics;
 
 			BreadthRibbonWeekly.ResetGaugeTo0();
@@ -63,9 +63,9 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 			BreadthRibbon240.Border.ToolTip = @"Still retrieving historical data... Please wait...";
 			BreadthRibbon60.Border.ToolTip = @"Still retrieving historical data... Please wait...";
 
-			if (MarketBreath != null)
+			if (MarketBreadth != null)
 			{
-				CbxMetrics.ItemsSource = MarketBreath.OrderBy(o => o.Index);
+				CbxMetrics.ItemsSource = MarketBreadth.OrderBy(o => o.Index);
 				CbxMetrics.DisplayMemberPath = @"Title";
 				CbxMetrics.SelectedValuePath = @"Index";
 				CbxMetrics.SelectedValue = 0;
@@ -78,7 +78,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 		/// </summary>
 		internal void Update()
 		{
-			MarketBreath = new List<ExchangeCurrentBreadthData>(mainWindow.DataProvider.MarketBreadth);
+			MarketBreadth = new List<ExchangeCurrentBreadthData>(mainWindow.DataProvider.MarketBreadth);
 			if (mainWindow.DataProvider.ExchangeMetrics != null)
 			{
 				ExchangeMetrics = new List<HistoricalBreadth>(mainWindow.DataProvider.ExchangeMetrics);
@@ -306,7 +306,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 		/// </summary>
 		internal void UpdateChart(ChartBreadthWindow chartBreadth)
 		{
-			var currentBreadth = MarketBreath.SingleOrDefault(x => x.Index == chartBreadth.HistoricalBreadth.ExchangeIndex);
+			var currentBreadth = MarketBreadth.SingleOrDefault(x => x.Index == chartBreadth.HistoricalBreadth.ExchangeIndex);
 			HistoricalBreadth metrics = null;
 			if (ExchangeMetrics != null)
 			{
@@ -331,7 +331,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 		/// </summary>
 		internal void SetBreadthValues(int index)
 		{
-			if (MarketBreath != null)
+			if (MarketBreadth != null)
 			{
 				BreadthRibbonWeekly.SetMainWindow(mainWindow);
 				BreadthRibbonDaily.SetMainWindow(mainWindow);
@@ -343,7 +343,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 				BreadthRibbon240.ExchangeIndex = index;
 				BreadthRibbon60.ExchangeIndex = index;
 
-				var data = MarketBreath.SingleOrDefault(x => x.Index == index);
+				var data = MarketBreadth.SingleOrDefault(x => x.Index == index);
 				HistoricalBreadth tmpMetrics = null;
 				if (ExchangeMetrics != null)
 				{
