@@ -1,4 +1,5 @@
 using DRANOVAN.Scanner.Elements.Code.Data.Main;
+using DRANOVAN.Scanner.Elements.Code.Helpers;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows;
@@ -37,7 +38,7 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
             }
             // Shows a three-letter month, day and 24-hour time, with month names from the current
             // culture.
-            LblDate.Text = Message.PostTime.ToString("MMM dd - HH:mm");
+            LblDate.Text = Message.PostTime.ToString(Constants.Format.MessageTimeFormat);
             ResetColor();
         }
         #endregion

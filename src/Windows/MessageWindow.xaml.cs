@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Navigation;
 using DRANOVAN.Scanner.Elements.Code.Data.Main;
+using DRANOVAN.Scanner.Elements.Code.Helpers;
 using FontWeights = System.Windows.FontWeights;
 
 namespace DRANOVAN.Scanner.Elements.Windows
@@ -22,7 +23,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
             LblHeader.Text = message.Header;
             LblBody.Text = message.Body;
             // The month abbreviation follows the current culture, and the time is 24-hour.
-            LblDate.Text = message.PostTime.ToString("MMM dd - HH:mm");
+            LblDate.Text = message.PostTime.ToString(Constants.Format.MessageTimeFormat);
             // The link appears only when both Url and UrlName are set. new Uri throws for a
             // malformed or relative address.
             if (!string.IsNullOrEmpty(message.Url) && !string.IsNullOrEmpty(message.UrlName))

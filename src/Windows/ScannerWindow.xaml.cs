@@ -211,7 +211,7 @@ namespace DRANOVAN.Scanner.Elements.Windows
                     // shows EDT in summer. The label format gives, for example, "Mar 05 -
                     // 14:07:09" in 24-hour time.
                     var timeEst = TimeZoneInfo.ConvertTimeBySystemTimeZoneId(DateTime.UtcNow, "Eastern Standard Time");
-                    LblEST.Text = timeEst.ToString("MMM dd - HH:mm:ss");
+                    LblEST.Text = timeEst.ToString(Constants.Format.TimeFormat);
                 }));
             }
             catch (Exception)
