@@ -373,22 +373,22 @@ namespace DRANOVAN.Scanner.Elements.CustomControls
 
         #region Event Handlers
 
-        private void BorderWeekly_OnMouseDown(object sender, MouseButtonEventArgs e)
+        private void CbxWeekly_OnPreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             SortHeatmap(Timeframes.Weekly);
         }
 
-        private void BorderDaily_OnMouseDown(object sender, MouseButtonEventArgs e)
+        private void CbxDaily_OnPreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             SortHeatmap(Timeframes.Daily);
         }
 
-        private void Border240_OnMouseDown(object sender, MouseButtonEventArgs e)
+        private void Cbx240_OnPreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             SortHeatmap(Timeframes.Minutes240);
         }
 
-        private void Border60_OnMouseDown(object sender, MouseButtonEventArgs e)
+        private void Cbx60_OnPreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             SortHeatmap(Timeframes.Minutes60);
         }
