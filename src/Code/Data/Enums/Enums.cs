@@ -104,7 +104,7 @@ namespace DRANOVAN.Scanner.Elements.Code.Data.Enums
 
 	/// <summary>
 	/// Members take values from their order, so an uninitialized field defaults to Weekly (0), not
-	/// NULL. NULL is 4 here and in OrderableColumns.
+	/// NULL. NULL is 4.
 	/// </summary>
 	public enum Timeframes
 	{
